@@ -1,5 +1,4 @@
 using UnityEngine;
-using MILELOR.Utility;
 
 public class MapPageManager : GamePageManager {
     public static MapPageManager Instance;

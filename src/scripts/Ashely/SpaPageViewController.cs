@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using MILELOR;
 
-using MILELOR.Utility;
 using System.Collections.Generic;
 
 using DG.Tweening;

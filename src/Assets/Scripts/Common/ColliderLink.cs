@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ColliderLink : MonoBehaviour
+{
+	public Transform m_LinkObject;
+}

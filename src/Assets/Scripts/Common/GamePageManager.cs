@@ -1,0 +1,103 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public abstract class GamePageManager : BasePageManager
+{
+	public static GamePageManager gamePageInstance;
+
+	[HideInInspector]
+	public bool STEP_1, STEP_2, STEP_3, STEP_4, STEP_5;
+	[Space]
+	public ParticleSystem quanpingParticle;
+	public ParticleSystem quanpingsmallParticle;
+	public ParticleSystem togetherParticle;
+	public ParticleSystem levelfinishParticle;
+
+	string[] m_Sounds = new string[0];
+	Dictionary<string, List<string>> m_PlayedSounds = new Dictionary<string, List<string>>();
+
+	protected abstract void Init();
+
+	protected abstract void OnLoadingRemoved();
+
+	protected virtual void OnUnlockContents()
+	{
+	}
+
+	protected virtual void OnUnlockLevels()
+	{
+	}
+
+	protected override void Start()
+	{
+		gamePageInstance = this;
+		Messenger.AddListener("event_unlock_content", OnUnlockContents);
+		Messenger.AddListener("event_unlock_level", OnUnlockLevels);
+		if (UnlockManager.instance.IsBought(IapPopUp.IapShopType.All_Content))
+			OnUnlockContents();
+		if (UnlockManager.instance.IsBought(IapPopUp.IapShopType.Full_Level))
+			OnUnlockLevels();
+		base.Start();
+	}
+
+	protected override void PreLoadComplete()
+	{
+		base.PreLoadComplete();
+		Init();
+		if (Loading.current == null)
+			OnLoadingRemoved();
+	}
+
+	protected override void OnDestroy()
+	{
+		Messenger.RemoveListener("event_unlock_content", OnUnlockContents);
+		Messenger.RemoveListener("event_unlock_level", OnUnlockLevels);
+		base.OnDestroy();
+	}
+
+	public void ShowSceneLock(string levelName, Action onUnlocked)
+	{
+		if (UnlockManager.instance.IsLevelOpen(levelName))
+		{
+			onUnlocked();
+			return;
+		}
+		Action unlocked = null;
+		unlocked = () =>
+		{
+			Messenger.RemoveListener("event_unlock_level", unlocked);
+			onUnlocked();
+		};
+		Messenger.AddListener("event_unlock_level", unlocked);
+		BasePopUp.Show<IapPopUp>("IapPopUp").shopType = IapPopUp.IapShopType.Full_Level;
+	}
+
+	public void SetSounds(string[] sounds)
+	{
+		m_Sounds = sounds;
+	}
+
+	public void PlayRandomSound(string key = "default")
+	{
+		if (m_Sounds.Length == 0)
+			return;
+		if (!m_PlayedSounds.ContainsKey(key))
+			m_PlayedSounds[key] = new List<string>();
+		var played = m_PlayedSounds[key];
+		var left = Array.FindAll(m_Sounds, s => !played.Contains(s));
+		if (left.Length == 0)
+		{
+			played.Clear();
+			left = m_Sounds;
+		}
+		var sound = left[UnityEngine.Random.Range(0, left.Length)];
+		played.Add(sound);
+		AudioManager.Instance.PlaySoundEffect(sound);
+	}
+
+	public void ResetSoundRandCount(string key)
+	{
+		m_PlayedSounds.Remove(key);
+	}
+}

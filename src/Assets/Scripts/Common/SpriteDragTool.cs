@@ -1,0 +1,36 @@
+using System;
+using UnityEngine;
+using UnityEngine.Events;
+
+public class SpriteDragTool : MonoBehaviour
+{
+	[Serializable]
+	public class DragEndEvent : UnityEvent<SpriteDragTool> { }
+
+	[Serializable]
+	public class HoverEvent : UnityEvent<GameObject> { }
+
+	public SpriteDrag m_drag;
+	public DragEndEvent onDragEnd = new DragEndEvent();
+	public HoverEvent onHover = new HoverEvent();
+
+	void Start()
+	{
+		m_drag.OnEndDragAction += OnEndDrag;
+	}
+
+	void OnEndDrag(GameObject dragged)
+	{
+		onDragEnd.Invoke(this);
+		var own = dragged.GetComponent<Collider2D>();
+		foreach (var c in Physics2D.OverlapPointAll(dragged.transform.position, m_drag.dragRayCastMask))
+		{
+			if (c != own)
+			{
+				onHover.Invoke(dragged);
+				return;
+			}
+		}
+		m_drag.BackPosition();
+	}
+}
