@@ -51,6 +51,8 @@ namespace UnityEngine
 			s_Prefabs[path] = asset;
 		}
 
+		public static GameObject[] Roots() => s_Roots.ToArray();
+
 		internal static GameObject Prefab(string path) => s_Prefabs.TryGetValue(path, out var go) ? go : null;
 
 		// Everything back to a fresh start: no objects, no time, no scenes or prefabs; the host registers them again.
@@ -214,12 +216,12 @@ namespace UnityEngine
 			if (obj is Transform t) obj = t.gameObject;
 			if (obj is GameObject go)
 			{
+				if (go.m_PrefabName != null) Destroyed?.Invoke(go);
 				var behaviours = go.GetComponentsInChildren<MonoBehaviour>(true);
 				foreach (var mb in behaviours) Kill(mb);
 				MarkDestroyed(go);
 				if (go.transform.m_Parent) go.transform.m_Parent.m_Children.Remove(go.transform);
 				s_Roots.Remove(go);
-				if (go.m_PrefabName != null) Destroyed?.Invoke(go);
 			}
 			else if (obj is Component c)
 			{

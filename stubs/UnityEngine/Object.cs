@@ -98,6 +98,7 @@ namespace UnityEngine
 
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 		public Component GetComponent(Type type) => m_Components.Find(c => !c.m_Destroyed && type.IsInstanceOfType(c));
+		public T[] GetComponents<T>() => new List<T>(ComponentsOf<T>()).ToArray();
 		internal IEnumerable<T> ComponentsOf<T>() { foreach (var c in m_Components.ToArray()) if (!c.m_Destroyed && c is T t) yield return t; }
 
 		public T GetComponentInChildren<T>(bool includeInactive = false)
