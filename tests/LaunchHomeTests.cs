@@ -28,7 +28,13 @@ public class LaunchHomeTests
 	public void PlayGoesToTheStoryPage()
 	{
 		using var game = new Game();
-		var output = game.Run(HomeReady + "click Canvas/BtnPlay\nwait 2");
+		game.Run(HomeReady);
+		var home = HomePageManager.Instance;
+		Assert.Equal("HomePage/play2.png", home.btnPlay.texture.name);
+		Assert.Equal("HomePage/startpage.jpg", home.bg.sprite.name);
+		Assert.Equal("appear", home.logoAnimator.state);
+		Assert.Equal(Vector3.one, home.btnPlay.transform.localScale);
+		var output = game.Run("click Canvas/BtnPlay\nwait 2");
 		Assert.Contains("sound: Home/femaleplaybutton", output);
 		Assert.Contains("scene: StoryPage", output);
 	}

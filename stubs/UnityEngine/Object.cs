@@ -59,7 +59,6 @@ namespace UnityEngine
 		public int layer;
 		public Transform transform => m_Transform;
 		public GameObject gameObject => this;
-		public bool activeSelf => m_ActiveSelf;
 		public bool activeInHierarchy => m_ActiveSelf && !m_Destroyed && (m_Transform.parent == null || m_Transform.parent.gameObject.activeInHierarchy);
 
 		public GameObject(string name = "New Game Object", params Type[] components)

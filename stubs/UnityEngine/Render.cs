@@ -139,7 +139,6 @@ namespace UnityEngine
 
 		public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
 		public void SetFloat(string property, float value) => m_Floats[property] = value;
-		public float GetFloat(string property) => m_Floats.TryGetValue(property, out var v) ? v : 0;
 		public void SetTexture(string property, Texture value) => m_Textures[property] = value;
 		public Texture GetTexture(string property) => m_Textures.TryGetValue(property, out var t) ? t : null;
 	}
@@ -170,7 +169,6 @@ namespace UnityEngine
 
 		public void SetVertexCount(int count) => positionCount = count;
 		public void SetPosition(int index, Vector3 position) => m_Positions[index] = position;
-		public Vector3 GetPosition(int index) => m_Positions[index];
 	}
 
 	public class Camera : Behaviour

@@ -80,7 +80,6 @@ namespace UnityEngine
 		}
 
 		List<Transform> Siblings => m_Parent ? m_Parent.m_Children : null;
-		public int GetSiblingIndex() => Siblings?.IndexOf(this) ?? Engine.s_Roots.IndexOf(gameObject);
 		public void SetAsLastSibling() { if (Siblings != null) { Siblings.Remove(this); Siblings.Add(this); } }
 		public void SetAsFirstSibling() { if (Siblings != null) { Siblings.Remove(this); Siblings.Insert(0, this); } }
 
