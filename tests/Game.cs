@@ -38,6 +38,14 @@ public sealed class Game : IDisposable
 	// The game started again on the same save, as a new process would.
 	public void Restart() => m_Player.Boot(save);
 
+	// Into the level at map node N the way a player goes, from the map; the save must have reached that node.
+	public string EnterLevel(int node)
+	{
+		Run("wait 3");
+		Loading.Create("MapPage", 0);
+		return Run("wait 1.5\nclick MapView/RoadLvs/L" + node + "\nwait 5");
+	}
+
 	public static T Find<T>(string path) => GameObject.Find(path).GetComponent<T>();
 
 	public void Dispose()

@@ -17,6 +17,16 @@ namespace Player
 			Engine.RegisterPrefab("BlockLayer2", BlockLayer2Prefab);
 			Engine.RegisterPrefab("ConfirmPopUp", ConfirmPopUpPrefab);
 			Engine.RegisterPrefab("RateUsPopUpAuto", RateUsPopUpAutoPrefab);
+			Engine.RegisterPrefab("PresentPopup", PresentPopupPrefab);
+			Engine.RegisterPrefab("IapPopUp", IapPopUpPrefab);
+			Engine.RegisterPrefab("StoryBoardPopup", StoryBoardPopupPrefab);
+			foreach (var name in new[] { "RepairCheckListPopup", "PartyDecCheckListPopup", "FacialCareCheckListPopup", "SpaCheckListPopup", "MakeupCheckListPopup" })
+				Engine.RegisterPrefab(name, () => CheckListPopupPrefab(name));
+			RegisterCarRepair();
+			RegisterParty();
+			RegisterFacialCare();
+			RegisterSpa();
+			RegisterMakeup();
 		}
 
 		static void LaunchPage()
@@ -91,6 +101,44 @@ namespace Player
 				Button<Image>("BtnRate", popup.container, -150, -160, 200, 90, popup.OnClickRate),
 				Button<Image>("BtnLater", popup.container, 150, -160, 200, 90, popup.OnClickLater),
 			};
+			return popup.gameObject;
+		}
+
+		static GameObject PresentPopupPrefab()
+		{
+			var popup = Popup<PresentPopupController>("PresentPopup", 20);
+			Ui<Image>("Present", popup.container, 0, 40, 300, 300);
+			popup.animDisables = new Graphic[] { Button<Image>("BtnMap", popup.container, 0, -190, 200, 90, popup.OnClickMap) };
+			return popup.gameObject;
+		}
+
+		static GameObject IapPopUpPrefab()
+		{
+			var popup = Popup<IapPopUp>("IapPopUp", 30);
+			Ui<Text>("TxtInfo", popup.container, 0, 60, 600, 200).text = "Unlock more fun!";
+			popup.animDisables = new Graphic[]
+			{
+				Button<Image>("BtnBuy", popup.container, 0, -160, 200, 90, popup.OnClickBuy),
+				Button<Image>("BtnClose", popup.container, 320, 220, 60, 60, popup.Close),
+			};
+			return popup.gameObject;
+		}
+
+		static GameObject StoryBoardPopupPrefab()
+		{
+			var popup = Popup<StoryBoardPopup>("StoryBoardPopup", 20, 1000, 700);
+			popup.image = Button<Image>("Image", popup.container, 0, 60, 900, 500, popup.Close);
+			popup.txtInfo = Ui<Text>("TxtInfo", popup.container, 0, -260, 900, 120);
+			return popup.gameObject;
+		}
+
+		static GameObject CheckListPopupPrefab(string name)
+		{
+			var popup = Popup<CheckListPopup>(name, 20);
+			popup.ticks = new GameObject[5];
+			for (int i = 0; i < 5; i++)
+				popup.ticks[i] = Ui<Image>("Tick" + (i + 1), Ui<Image>("Step" + (i + 1), popup.container, -200 + i * 100, 0, 80, 80).transform, 0, 0, 60, 60).gameObject;
+			popup.animDisables = new Graphic[] { Button<Image>("BtnClose", popup.container, 320, 220, 60, 60, popup.Close) };
 			return popup.gameObject;
 		}
 	}
