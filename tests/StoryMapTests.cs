@@ -14,12 +14,6 @@ public class StoryMapTests
 		game.Run("wait 1.5");
 	}
 
-	static void ExpectUnbuiltLevel(string output, string level)
-	{
-		Assert.Contains("error: Scene '" + level + "' couldn't be loaded", output);
-		Engine.errorCount = 0;
-	}
-
 	[Fact]
 	public void TheStoryTellsItsThreePagesThenGoesToTheMap()
 	{
@@ -57,14 +51,14 @@ public class StoryMapTests
 	{
 		using var game = new Game(new Dictionary<string, int> { ["UnlockMapLevel"] = 3 });
 		game.Run(ToStory + "click Canvas/BtnSkip\nwait 1.5\nclick Canvas/BtnSkip\nwait 1.5\nclick Canvas/BtnSkip\nwait 3");
-		var output = game.Run("click MapView/RoadLvs/L3\nwait 3");
+		var output = game.Run("click MapView/RoadLvs/L3\nwait 2");
 		Assert.Contains("sound: UI/hd_fx_sys_itemplus", output);
 		Assert.Equal(GameObject.Find("MapView/RoadLvs/L3").transform.localPosition, GameObject.Find("MapView/Sign").transform.localPosition);
 		Assert.Equal(3, UnlockManager.currentLv);
+		Assert.Contains("scene: Level_Party", game.Run("wait 1"));
 		game.Restart();
 		game.Run("wait 0.2");
 		Assert.Equal(3, UnlockManager.currentLv);
-		ExpectUnbuiltLevel(output, "Level_Party");
 	}
 
 	[Fact]
@@ -111,7 +105,7 @@ public class StoryMapTests
 		Assert.True(passedL2);
 		Assert.Equal(l1, sign.localPosition);
 		Assert.Equal(1, UnlockManager.currentLv);
-		ExpectUnbuiltLevel(game.Run("wait 1.5"), "Level_Spa");
+		Assert.Contains("scene: Level_Spa", game.Run("wait 1.5"));
 	}
 
 	[Fact]
