@@ -18,7 +18,7 @@ namespace UnityEngine
 		{
 			var s = transform.lossyScale;
 			var c = transform.TransformPoint(offset);
-			return Mathf.Abs(point.x - c.x) <= Mathf.Abs(size.x * s.x) / 2 && Mathf.Abs(point.y - c.y) <= Mathf.Abs(size.y * s.y) / 2;
+			return Mathf.Abs(point.x - c.x) < Mathf.Abs(size.x * s.x) / 2 && Mathf.Abs(point.y - c.y) < Mathf.Abs(size.y * s.y) / 2;
 		}
 	}
 

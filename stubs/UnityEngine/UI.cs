@@ -56,7 +56,7 @@ namespace UnityEngine.UI
 			var rt = rectTransform;
 			if (rt == null) return false;
 			Vector3 c = rt.position, s = rt.lossyScale;
-			return Mathf.Abs(world.x - c.x) <= Mathf.Abs(rt.sizeDelta.x * s.x) / 2 && Mathf.Abs(world.y - c.y) <= Mathf.Abs(rt.sizeDelta.y * s.y) / 2;
+			return Mathf.Abs(world.x - c.x) < Mathf.Abs(rt.sizeDelta.x * s.x) / 2 && Mathf.Abs(world.y - c.y) < Mathf.Abs(rt.sizeDelta.y * s.y) / 2;
 		}
 	}
 
