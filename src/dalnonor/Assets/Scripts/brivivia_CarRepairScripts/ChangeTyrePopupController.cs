@@ -54,6 +54,7 @@ public class ChangeTyrePopupController : BasePopUp
 		screwTool.GetComponent<UGUIDrag>().enabled = true;
 		screwTool.DOScale(1.1f, 0.5f).SetEase(Ease.InOutSine).SetLoops(-1, LoopType.Yoyo);
 		screwTool.GetComponent<CollisionTriggerTool>().SetDragEnable(true);
+		screwTool.GetComponent<CollisionTriggerTool>().enabled = true;
 		handTip.gameObject.SetActive(true);
 		handTip.DOKill();
 		handTip.transform.position = screwTool.position;
