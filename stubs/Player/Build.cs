@@ -54,6 +54,15 @@ namespace Player
 			return target;
 		}
 
+		// The particles every level page plays, under the page.
+		public static void Particles(GamePageManager page)
+		{
+			page.quanpingParticle = Go<ParticleSystem>("QuanpingParticle", page.transform);
+			page.quanpingsmallParticle = Go<ParticleSystem>("QuanpingSmallParticle", page.transform);
+			page.togetherParticle = Go<ParticleSystem>("TogetherParticle", page.transform);
+			page.levelfinishParticle = Go<ParticleSystem>("LevelFinishParticle", page.transform);
+		}
+
 		// A popup prefab: its own canvas, a dimming mask and a container for the content.
 		public static T Popup<T>(string name, int sortingOrder, float w = 700, float h = 500) where T : BasePopUp
 		{

@@ -59,10 +59,7 @@ namespace Player
 			var page = Go<CarRepairManager>("Level_CarRepair");
 			page.preloadFolders = new[] { "Level_CarRepair" };
 			page.m_animMat = new Material("CarRepairAnimation");
-			page.quanpingParticle = Go<ParticleSystem>("QuanpingParticle", page.transform);
-			page.quanpingsmallParticle = Go<ParticleSystem>("QuanpingSmallParticle", page.transform);
-			page.togetherParticle = Go<ParticleSystem>("TogetherParticle", page.transform);
-			page.levelfinishParticle = Go<ParticleSystem>("LevelFinishParticle", page.transform);
+			Particles(page);
 
 			var story = page.storyController = Go<CarRepairStoryController>("Story");
 			story.m_Bg = Go<SpriteRenderer>("Bg", story.transform);

@@ -20,10 +20,7 @@ namespace Player
 		{
 			var page = Go<FacialCarePageManager>("FacialCarePage");
 			page.preloadFolders = new[] { "Level_FacialCare" };
-			page.quanpingParticle = Go<ParticleSystem>("QuanpingParticle", page.transform);
-			page.quanpingsmallParticle = Go<ParticleSystem>("QuanpingSmallParticle", page.transform);
-			page.togetherParticle = Go<ParticleSystem>("TogetherParticle", page.transform);
-			page.levelfinishParticle = Go<ParticleSystem>("LevelFinishParticle", page.transform);
+			Particles(page);
 
 			var canvas = Canvas("Canvas", 0);
 			var ui = page.uiController = canvas.gameObject.AddComponent<FacialCareUIController>();

@@ -23,10 +23,7 @@ namespace Player
 			{
 				var page = Go<MakeupPageManager>("MakeupPage");
 				page.preloadFolders = new[] { "Level_Makeup" };
-				page.quanpingParticle = Go<ParticleSystem>("QuanpingParticle", page.transform);
-				page.quanpingsmallParticle = Go<ParticleSystem>("QuanpingSmallParticle", page.transform);
-				page.togetherParticle = Go<ParticleSystem>("TogetherParticle", page.transform);
-				page.levelfinishParticle = Go<ParticleSystem>("LevelFinishParticle", page.transform);
+				Particles(page);
 
 				// Bella comes in from the right (Showbella) to x 0.9: her face is then at (0.75, 1).
 				var view = page.gameViewController = Go<MakeupGameViewController>("GameView");

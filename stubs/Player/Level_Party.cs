@@ -23,10 +23,7 @@ namespace Player
 		{
 			var manager = Go<PartyDecoaManager>("PartyDecoaManager");
 			manager.preloadFolders = new[] { "Level_Party" };
-			manager.quanpingParticle = Go<ParticleSystem>("QuanpingParticle", manager.transform);
-			manager.quanpingsmallParticle = Go<ParticleSystem>("QuanpingSmallParticle", manager.transform);
-			manager.togetherParticle = Go<ParticleSystem>("TogetherParticle", manager.transform);
-			manager.levelfinishParticle = Go<ParticleSystem>("LevelFinishParticle", manager.transform);
+			Particles(manager);
 			var music = Resources.Load<AudioClip>("Level_Party/storybg");
 
 			var view = manager.viewController = Go<PartyDecoaViewController>("PartyView");

@@ -20,10 +20,7 @@ namespace Player
 		{
 			var page = Go<SpaPageManager>("SpaPage");
 			page.preloadFolders = new[] { "Level_Makeup", "Level_Spa" };
-			page.quanpingParticle = Go<ParticleSystem>("QuanpingParticle", page.transform);
-			page.quanpingsmallParticle = Go<ParticleSystem>("QuanpingSmallParticle", page.transform);
-			page.togetherParticle = Go<ParticleSystem>("TogetherParticle", page.transform);
-			page.levelfinishParticle = Go<ParticleSystem>("LevelFinishParticle", page.transform);
+			Particles(page);
 
 			// The view: Ashley comes in to x 0.95; her face spots are placed in her space, the hair styles under root/body/face.
 			var view = page.viewController = Go<SpaPageViewController>("SpaView");
