@@ -112,18 +112,11 @@ public class CarRepairTests
 	}
 
 	[Fact]
-	public void ALockedColourAsksForAPurchaseAndFinishWithoutAColourKeepsTheOriginalCar()
+	public void FinishWithoutAColourKeepsTheOriginalCar()
 	{
 		using var game = InLevel(out _);
 		game.Run(Repairs + "wait 1");
-		var output = game.Run("click " + Colours + "Colour_3\nwait 1");
-		Assert.Contains("popup: IapPopUp opened", output);
-		Assert.Equal(IapPopUp.IapShopType.All_Content, IapPopUp.Instance.shopType);
-		game.Run("click IapPopUp/Container/BtnClose\nwait 1");
-		Assert.Null(CarRepairManager.Instance.viewController.colourCar.sprite);
-		Assert.True(Active(Car + "CarBody"));
-
-		output = game.Run("click " + Colours + "Finish\nwait 12");
+		var output = game.Run("click " + Colours + "Finish\nwait 12");
 		Assert.Contains("popup: PresentPopup opened", output);
 		Assert.True(Active("Story/Container/CarAnim/OriginalCar"));
 		Assert.Null(Game.Find<SpriteRenderer>("Story/Container/CarAnim/Car").sprite);

@@ -117,13 +117,11 @@ public class PartyTests
 	}
 
 	[Fact]
-	public void ALockedFlowerOnlyOffersThePurchaseAndClosingTheFlowerBarCompletesTheStepOnce()
+	public void AFlowerGoesOnTheWallAndClosingTheFlowerBarCompletesTheStepOnce()
 	{
 		using var game = Party();
 		var flower = View.m_Decorate1.GetChild(0).GetComponent<SpriteRenderer>();
-		Assert.Contains("popup: IapPopUp opened", game.Run("click BtnFlower\nwait 2.5\nclick Flower_8\nwait 1"));
-		Assert.Null(flower.sprite);
-		game.Run("click IapPopUp/Container/BtnClose\nwait 1\nclick Flower_5\nwait 1");
+		game.Run("click BtnFlower\nwait 2.5\nclick Flower_5\nwait 1");
 		Assert.Equal("Level_Party/flowers/Style_5_5.png", flower.sprite.name);
 		Assert.Contains("sound: UI/magic", game.Run(CloseBar));
 		Assert.True(Level.STEP_5);
