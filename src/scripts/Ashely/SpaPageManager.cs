@@ -1,4 +1,3 @@
-using System.Collections;
 using UnityEngine;
 
 namespace MILELOR
@@ -51,32 +50,10 @@ namespace MILELOR
 
 			if (STEP_1 && STEP_2 && STEP_3 && STEP_4 && STEP_5)
 			{
-				StartCoroutine(ShowLevelComplete());
+				StartCoroutine(ShowLevelComplete(2));
 				return true;
 			}
 			return false;
-		}
-
-		public IEnumerator ShowLevelComplete()
-		{
-			BlockLayer.Show("BlockLayer2");
-
-			yield return new WaitForSeconds(0.5f);
-
-			if (UnlockManager.instance.GetUnlockMapLevel() < 2)
-			{
-				BasePageManager.sharedData["UnlockedMap"] = 2;
-				UnlockManager.instance.SetMapLevel(2);
-			}
-			UnlockManager.instance.SaveLvCompleteCount();
-
-			AudioManager.Instance.PlaySoundEffect("UI/MagicWand", 1f);
-			levelfinishParticle.Play();
-
-			yield return new WaitForSeconds(2f);
-
-			BlockLayer.Remove();
-			BasePopUp.Show<PresentPopupController>("PresentPopup");
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -71,6 +72,24 @@ public abstract class GamePageManager : BasePageManager
 		};
 		Messenger.AddListener("event_unlock_level", unlocked);
 		BasePopUp.Show<IapPopUp>("IapPopUp").shopType = IapPopUp.IapShopType.Full_Level;
+	}
+
+	// The level is done: the next map level opened (when there is one and it is still closed), the count saved, the present shown.
+	protected IEnumerator ShowLevelComplete(int nextMapLevel)
+	{
+		BlockLayer.Show("BlockLayer2");
+		yield return new WaitForSeconds(0.5f);
+		if (UnlockManager.instance.GetUnlockMapLevel() < nextMapLevel)
+		{
+			sharedData["UnlockedMap"] = nextMapLevel;
+			UnlockManager.instance.SetMapLevel(nextMapLevel);
+		}
+		UnlockManager.instance.SaveLvCompleteCount();
+		AudioManager.Instance.PlaySoundEffect("UI/MagicWand", 1f);
+		levelfinishParticle.Play();
+		yield return new WaitForSeconds(2f);
+		BlockLayer.Remove();
+		BasePopUp.Show<PresentPopupController>("PresentPopup");
 	}
 
 	public void SetSounds(string[] sounds)

@@ -1,4 +1,3 @@
-using System.Collections;
 using UnityEngine;
 
 public class MakeupPageManager : GamePageManager
@@ -50,31 +49,9 @@ public class MakeupPageManager : GamePageManager
 
 		if (STEP_1 && STEP_2 && STEP_3 && STEP_4 && STEP_5)
 		{
-			StartCoroutine(ShowLevelComplete());
+			StartCoroutine(ShowLevelComplete(3));
 			return true;
 		}
 		return false;
-	}
-
-	public IEnumerator ShowLevelComplete()
-	{
-		BlockLayer.Show("BlockLayer2");
-
-		yield return new WaitForSeconds(0.5f);
-
-		if (UnlockManager.instance.GetUnlockMapLevel() < 3)
-		{
-			BasePageManager.sharedData["UnlockedMap"] = 3;
-			UnlockManager.instance.SetMapLevel(3);
-		}
-		UnlockManager.instance.SaveLvCompleteCount();
-
-		AudioManager.Instance.PlaySoundEffect("UI/MagicWand", 1f);
-		levelfinishParticle.Play();
-
-		yield return new WaitForSeconds(2f);
-
-		BlockLayer.Remove();
-		BasePopUp.Show<PresentPopupController>("PresentPopup");
 	}
 }

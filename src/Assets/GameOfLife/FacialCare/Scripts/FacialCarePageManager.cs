@@ -1,4 +1,3 @@
-using System.Collections;
 using UnityEngine;
 
 public class FacialCarePageManager : GamePageManager
@@ -49,26 +48,9 @@ public class FacialCarePageManager : GamePageManager
 
         if (STEP_1 && STEP_2 && STEP_3 && STEP_4 && STEP_5)
         {
-            StartCoroutine(ShowLevelComplete());
+            StartCoroutine(ShowLevelComplete(0));
             return true;
         }
         return false;
-    }
-
-    public IEnumerator ShowLevelComplete()
-    {
-        BlockLayer.Show("BlockLayer2");
-
-        yield return new WaitForSeconds(0.5f);
-
-        UnlockManager.instance.SaveLvCompleteCount();
-
-        AudioManager.Instance.PlaySoundEffect("UI/MagicWand", 1f);
-        levelfinishParticle.Play();
-
-        yield return new WaitForSeconds(2f);
-
-        BlockLayer.Remove();
-        BasePopUp.Show<PresentPopupController>("PresentPopup");
     }
 }

@@ -1,7 +1,6 @@
 using UnityEngine;
-using UnityEngine.UI;
 
-public class MakeupEyePopupController : BasePopUp
+public class MakeupEyePopupController : MakeupPaintPopup
 {
     [Space]
     public RenderTexturePainter eyeshadowPaint;
@@ -9,69 +8,26 @@ public class MakeupEyePopupController : BasePopUp
     public SpriteRenderer eyelash;
     public Transform eyeContainer;
 
-    bool m_CanPaint;
-    string[] m_Sounds = new string[] { "Common/nice", "Common/perfect", "Common/great", "Common/lovely" };
-
-    protected override void OnStart()
-    {
-        base.OnStart();
-        eyeshadowPaint.Init();
-    }
-
-    protected override void OnShow()
-    {
-        base.OnShow();
-        GamePageManager.gamePageInstance.ResetSoundRandCount("default");
-        GamePageManager.gamePageInstance.SetSounds(m_Sounds);
-        m_CanPaint = true;
-    }
-
-    protected override void OnUnlockContents()
-    {
-        UnlockToolIcons(transform);
-    }
-
-    void Update()
-    {
-        if (IapPopUp.Instance != null || !m_CanPaint) return;
-
-        if (Input.GetMouseButton(0))
-        {
-            eyeshadowPaint.Drawing(Input.mousePosition, null);
-        }
-        else if (Input.GetMouseButtonUp(0))
-        {
-            eyeshadowPaint.EndDraw();
-        }
-    }
+    protected override RenderTexturePainter Painter { get { return eyeshadowPaint; } }
 
     public void ChangeEyeshadowColor(GameObject icon)
     {
-        eyeshadowPaint.penColor = icon.transform.Find("Color").GetComponent<Image>().color;
-        GamePageManager.gamePageInstance.PlayRandomSound("default");
+        ChangeColor(icon);
     }
 
     public void ChangeEyelash(GameObject icon)
     {
-        eyelash.sprite = icon.transform.Find("Icon").GetComponent<Image>().sprite;
-        GamePageManager.gamePageInstance.PlayRandomSound("default");
+        ChangeSprite(eyelash, icon);
     }
 
     public void ChangeSticker(GameObject icon)
     {
-        stick.sprite = icon.transform.Find("Icon").GetComponent<Image>().sprite;
-        GamePageManager.gamePageInstance.PlayRandomSound("default");
+        ChangeSprite(stick, icon);
     }
 
     protected override void OnClose()
     {
         MakeupPageManager.Instance.gameViewController.RefreshEyeStyle(this);
         base.OnClose();
-    }
-
-    protected override void OnDestroy()
-    {
-        base.OnDestroy();
-        GamePageManager.gamePageInstance.ResetSoundRandCount("default");
     }
 }
