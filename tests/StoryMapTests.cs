@@ -22,7 +22,16 @@ public class StoryMapTests
 		Assert.Contains("sound: Story/femalepreviously", output);
 		Assert.StartsWith("My name is Ashley Collins", Game.Find<Text>("Canvas/TextInfo").text);
 
-		output += game.Run("wait 40");
+		var info = Game.Find<Text>("Canvas/TextInfo");
+		var shown = new List<string>();
+		for (int i = 0; i < 80; i++)
+		{
+			output += game.Run("wait 0.5");
+			if (info.text.Length > 0 && !shown.Contains(info.text)) shown.Add(info.text);
+		}
+		Assert.Equal(5, shown.Count);
+		Assert.StartsWith("I am a little upset", shown[2]);
+		Assert.StartsWith("What happened to me?", shown[4]);
 		int page1 = output.IndexOf("sound: Story/ashley1"), page2 = output.IndexOf("sound: Story/ashley2");
 		int page3 = output.IndexOf("sound: Story/ashley3"), end = output.IndexOf("sound: Story/ashley4");
 		Assert.True(page1 >= 0 && page1 < page2 && page2 < page3 && page3 < end && end < output.IndexOf("scene: MapPage"));

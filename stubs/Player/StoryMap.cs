@@ -21,8 +21,8 @@ namespace Player
 			story.page1 = Go<Animator>("Page1", story.gameView);
 			story.page2 = Go<SkeletonAnimation>("Page2", story.gameView);
 			story.page3 = Go<SkeletonAnimation>("Page3", story.gameView);
-			foreach (Transform page in story.gameView)
-				page.localScale = Vector3.zero;
+			foreach (var page in new Component[] { story.page1, story.page2, story.page3 })
+				page.transform.localScale = Vector3.zero;
 
 			var canvas = Canvas("Canvas", 0);
 			story.txtTop = Ui<RawImage>("TxtTop", canvas, 0, 300, 800, 100);

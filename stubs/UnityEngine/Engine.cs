@@ -356,6 +356,8 @@ namespace UnityEngine
 				if (current is Coroutine other && other.done) continue;
 				if (current is WaitForSeconds w) c.resumeAt = s_Time + w.seconds;
 				c.waitFor = current;
+				s_Coroutines.Remove(c);
+				s_Coroutines.Add(c);
 				return;
 			}
 		}
