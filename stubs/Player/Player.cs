@@ -70,7 +70,7 @@ namespace Player
 					Wait(Number(args, 1, 1));
 					break;
 				case "click":
-					if (Find(args[1], out var at))
+					if (Press(args[1], out var at))
 					{
 						Engine.SetPointer(at, true);
 						Engine.Step();
@@ -79,11 +79,11 @@ namespace Player
 					}
 					break;
 				case "drag":
-					if (Find(args[1], out var from) && Find(args[2], out var to))
+					if (Press(args[1], out var from) && Find(args[2], out var to))
 						Drag(from, to, Number(args, 3, 0.5f));
 					break;
 				case "pinch":
-					if (Find(args[1], out var p))
+					if (Press(args[1], out var p))
 						Pinch(p);
 					break;
 				case "key":
@@ -123,6 +123,17 @@ namespace Player
 			if (!go)
 				m_Out.WriteLine("no active object: " + target);
 			return go;
+		}
+
+		// A press lands only on the screen.
+		bool Press(string target, out Vector2 screen)
+		{
+			if (!Find(target, out screen))
+				return false;
+			if (screen.x >= 0 && screen.x <= Screen.width && screen.y >= 0 && screen.y <= Screen.height)
+				return true;
+			m_Out.WriteLine("off screen: " + target);
+			return false;
 		}
 
 		static void Drag(Vector2 from, Vector2 to, float hold)
