@@ -11,7 +11,7 @@ public class PartyTests
 	// Water_2 sits in the middle and pours; each next one is tapped once to come to the middle, then again to pour.
 	const string Pours = "click Water_2\nwait 2.5\nclick Water_3\nwait 2\nclick Water_3\nwait 2.5\nclick Water_4\nwait 2\nclick Water_4\nwait 2\n";
 	const string Canvas = "FloorPaintPopup/Container/PaintCanvas";
-	const string Sticker = "click FloorPaintPopup/Container/SecondContent/StickerIcons/Sticker_1\n";
+	const string Sticker = "click FloorPaintPopup/Container/ScrollBar/Viewport/Content/StickerIcons/Sticker_1\n";
 	const string CloseBar = "click Canvas/Left/SecondBar/BtnClose\nwait 2\n";
 
 	static string Times(string command, int n) => string.Concat(Enumerable.Repeat(command, n));

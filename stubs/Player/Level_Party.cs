@@ -232,7 +232,7 @@ namespace Player
 			Go("BottomRight", popup.rect, 400, -250);
 			popup.screenShotCamera = Go<Camera>("ScreenShotCamera", root);
 			popup.screenShotCamera.gameObject.SetActive(false);
-			popup.secondContent = Ui("SecondContent", c, -60, -290, 800, 100);
+			popup.secondContent = Ui("Content", Ui("Viewport", Ui("ScrollBar", c, -60, -290, 800, 100), 0, 0, 800, 100), 0, 0, 800, 100);
 
 			Color[] colors = { Color.white, new Color(1, 0, 0), new Color(0, 0, 1), new Color(0, 1, 0) };
 			popup.penIcons = Icons("PenIcons", root, "Item_", 0, 4, (icon, i) =>
