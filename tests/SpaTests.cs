@@ -10,6 +10,9 @@ public class SpaTests
 	static string Drag(string tool, string target, string hold = "0.5") =>
 		"drag " + Bar + tool + " " + (target.Contains(",") ? target : Ashley + target) + " " + hold + "\n";
 
+	// A tool rubbed across the hands or the lips at height y: one drag to each end.
+	static string Rub(string tool, string y) => Drag(tool, "0.3," + y) + Drag(tool, "1.05," + y);
+
 	static Game Enter(int reached = 5)
 	{
 		var game = new Game(new Dictionary<string, int> { ["UnlockMapLevel"] = reached, ["CurrentLv"] = 1 });
@@ -26,7 +29,7 @@ public class SpaTests
 		using var game = Enter(1);
 		var output = game.Run(Drag("Brush", "HairDirty", "3.5") + Drag("Tissue", "TearL", "2") + Drag("Tissue", "TearR", "2")
 			+ Drag("Towel", "WaterL", "2") + Drag("Towel", "WaterR", "2") + Drag("EyeDrops", "EyeL") + "wait 3\n" + Drag("EyeDrops", "EyeR") + "wait 3\n"
-			+ Drag("Cream", "CreamFoam", "1") + "wait 1\n" + Drag("Tool6", "CreamFoam", "1") + "wait 1\n" + Drag("Shower", "0,0", "1") + "wait 1\n"
+			+ Rub("Cream", "0.89") + "wait 1\n" + Rub("Tool6", "0.89") + "wait 1\n" + Drag("Shower", "0,0", "1") + "wait 1\n"
 			+ Drag("Powder", "BloodL") + "wait 4.5\n" + Drag("Powder", "BloodR") + "wait 4.5");
 		Assert.Contains("sound: Level_Spa/just_go_to_bed", output);
 		Assert.True(View.m_Ashely.Find("root/body/face/hair/hair3").gameObject.activeInHierarchy);
@@ -37,7 +40,7 @@ public class SpaTests
 		Assert.True(Page.STEP_1 && Page.STEP_2 && Page.STEP_3 && Page.STEP_5 && !Page.STEP_4);
 		Assert.DoesNotContain("PresentPopup", output);
 
-		output = game.Run(Drag("Wipe", "Lips", "1") + "wait 4");
+		output = game.Run(Rub("Wipe", "1.15") + "wait 4");
 		Assert.False(View.makeupDirty);
 		Assert.Contains("popup: PresentPopup opened", output);
 		Assert.Equal(1, UnlockManager.instance.GetLvCompleteCount());
@@ -105,14 +108,14 @@ public class SpaTests
 	public void TheCreamFoamBringsTool6WhoseCleaningCompletesStepFiveAndClearsTheFoam()
 	{
 		using var game = Enter();
-		game.Run(Drag("Cream", "CreamFoam", "1") + "wait 0.5");
+		game.Run(Rub("Cream", "0.89") + "wait 0.5");
 		Assert.Null(GameObject.Find(Bar + "Cream"));
 		Assert.NotNull(GameObject.Find(Bar + "Tool6"));
 		Assert.True(Page.uiController.handTip.gameObject.activeInHierarchy);
 		Assert.True(View.foamTool.painterCanvas.PaintedShare() >= 0.6f);
 		Assert.False(Page.STEP_5);
 
-		Assert.Contains("sound: UI/magic", game.Run(Drag("Tool6", "CreamFoam", "1") + "wait 1"));
+		Assert.Contains("sound: UI/magic", game.Run(Rub("Tool6", "0.89") + "wait 1"));
 		Assert.True(Page.STEP_5);
 		Assert.Equal(0, View.foamTool.painterCanvas.PaintedShare());
 	}

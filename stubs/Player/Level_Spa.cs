@@ -52,8 +52,8 @@ namespace Player
 				Sr("EyeRed", eye.transform);
 			var tears = new[] { Spot("TearL", ashley, -0.5f, 1.45f), Spot("TearR", ashley, 0, 1.45f) };
 			var waters = new[] { Spot("WaterL", ashley, -0.6f, 1.2f), Spot("WaterR", ashley, 0.1f, 1.2f) };
-			view.makeupDirty = Painter("Lips", ashley, -0.25f, 1.15f);
-			var cream = Painter("CreamFoam", ashley, -0.27f, 0.89f);
+			view.makeupDirty = Painter("Lips", ashley, -0.25f, 1.15f, 80, 30);
+			var cream = Painter("CreamFoam", ashley, -0.27f, 0.89f, 120, 60);
 			view.waterPrefab = Resources.Load<GameObject>("SpaEyeDrop").transform;
 
 			var rope = view.m_Rope = Go("Rope", view.transform).transform;
@@ -119,11 +119,11 @@ namespace Player
 			return sr;
 		}
 
-		// A paint canvas over a 32-pixel sprite (0.32 world units), the size the brush covers from its centre.
-		static RenderTexturePainter Painter(string name, Transform parent, float x, float y)
+		// A paint canvas over a sprite of w by h pixels (100 to a world unit), larger than the brush.
+		static RenderTexturePainter Painter(string name, Transform parent, float x, float y, int w, int h)
 		{
 			var sr = Sr(name, parent, x, y);
-			sr.sprite = Sprite.Create(new Texture2D(32, 32) { name = name }, new Rect(0, 0, 32, 32), Vector2.one * 0.5f);
+			sr.sprite = Sprite.Create(new Texture2D(w, h) { name = name }, new Rect(0, 0, w, h), Vector2.one * 0.5f);
 			return sr.gameObject.AddComponent<RenderTexturePainter>();
 		}
 
