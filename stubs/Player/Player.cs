@@ -198,8 +198,8 @@ namespace Player
 					case SkeletonAnimation skeleton: sb.Append(" anim=" + skeleton.AnimationName); break;
 					case ParticleSystem ps: if (ps.isPlaying) sb.Append(" playing"); break;
 				}
-				if (c is Graphic g && g.color.a < 1) sb.Append(" alpha=" + g.color.a.ToString("0.00", CultureInfo.InvariantCulture));
-				if (c is SpriteRenderer s && s.color.a < 1) sb.Append(" alpha=" + s.color.a.ToString("0.00", CultureInfo.InvariantCulture));
+				if (c is Graphic g && g.color != Color.white) sb.Append(" color=" + g.color);
+				if (c is SpriteRenderer s && s.color != Color.white) sb.Append(" color=" + s.color);
 			}
 			var scale = go.transform.localScale;
 			if (scale.x == 0 || scale.y == 0)
