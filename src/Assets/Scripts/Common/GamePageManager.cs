@@ -17,6 +17,7 @@ public abstract class GamePageManager : BasePageManager
 
 	string[] m_Sounds = new string[0];
 	Dictionary<string, List<string>> m_PlayedSounds = new Dictionary<string, List<string>>();
+	Action m_SceneUnlocked;
 
 	protected abstract void Init();
 
@@ -54,6 +55,7 @@ public abstract class GamePageManager : BasePageManager
 	{
 		Messenger.RemoveListener("event_unlock_content", OnUnlockContents);
 		Messenger.RemoveListener("event_unlock_level", OnUnlockLevels);
+		Messenger.RemoveListener("event_unlock_level", m_SceneUnlocked);
 		base.OnDestroy();
 	}
 
@@ -64,13 +66,12 @@ public abstract class GamePageManager : BasePageManager
 			onUnlocked();
 			return;
 		}
-		Action unlocked = null;
-		unlocked = () =>
+		m_SceneUnlocked = () =>
 		{
-			Messenger.RemoveListener("event_unlock_level", unlocked);
+			Messenger.RemoveListener("event_unlock_level", m_SceneUnlocked);
 			onUnlocked();
 		};
-		Messenger.AddListener("event_unlock_level", unlocked);
+		Messenger.AddListener("event_unlock_level", m_SceneUnlocked);
 		BasePopUp.Show<IapPopUp>("IapPopUp").shopType = IapPopUp.IapShopType.Full_Level;
 	}
 
