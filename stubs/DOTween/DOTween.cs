@@ -7,7 +7,7 @@ using UnityEngine.UI;
 namespace DG.Tweening
 {
 	public delegate void TweenCallback();
-	public enum Ease { Unset, Linear, InOutSine, OutQuad, OutQuart, InOutQuart, InBack, OutBack, InOutBack }
+	public enum Ease { Linear, InOutSine, OutQuad, OutQuart, InOutQuart, InBack, OutBack, InOutBack }
 	public enum LoopType { Restart, Yoyo }
 	public enum RotateMode { Fast, FastBeyond360 }
 

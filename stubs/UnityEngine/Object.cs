@@ -120,13 +120,6 @@ namespace UnityEngine
 			foreach (var child in go.transform.m_Children.ToArray()) Collect(child.gameObject, includeInactive, list);
 		}
 
-		public T GetComponentInParent<T>()
-		{
-			for (var t = transform; t != null; t = t.parent)
-				foreach (var c in t.gameObject.ComponentsOf<T>()) return c;
-			return default;
-		}
-
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			bool received = false;
@@ -172,7 +165,6 @@ namespace UnityEngine
 		public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
 		public T GetComponentInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
-		public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>();
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => m_GameObject.SendMessage(methodName, value, options);
 	}
 

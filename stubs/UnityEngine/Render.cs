@@ -7,7 +7,7 @@ using System.IO.Compression;
 namespace UnityEngine
 {
 	public enum TextureFormat { ARGB32, RGBA32 }
-	public enum TextureWrapMode { Repeat, Clamp }
+	public enum TextureWrapMode { Repeat }
 
 	public class Texture : Object
 	{
@@ -175,7 +175,6 @@ namespace UnityEngine
 	{
 		internal static Camera s_Main;
 		public RenderTexture targetTexture;
-		public int renderCount;
 
 		// The orthographic main camera: 100 pixels to a world unit, the screen's centre at the origin.
 		public static Camera main
@@ -205,7 +204,7 @@ namespace UnityEngine
 			return new Vector3((p.x - c.x) * 100 + Screen.width / 2f, (p.y - c.y) * 100 + Screen.height / 2f, p.z - c.z);
 		}
 
-		public void Render() => renderCount++;
+		public void Render() { }
 	}
 
 	public static class Graphics
@@ -250,5 +249,5 @@ namespace UnityEngine
 
 namespace UnityEngine.Rendering
 {
-	public enum BlendMode { Zero = 0, One = 1, SrcAlpha = 5, OneMinusSrcAlpha = 10 }
+	public enum BlendMode { One = 1 }
 }

@@ -6,9 +6,9 @@ using System.Text;
 
 namespace UnityEngine
 {
-	public enum KeyCode { None, Escape, Return, Space, Backspace }
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-	public enum RuntimePlatform { OSXEditor, WindowsPlayer, IPhonePlayer, Android, LinuxPlayer }
+	public enum KeyCode { Escape }
+	public enum TouchPhase { Began, Moved }
+	public enum RuntimePlatform { IPhonePlayer, Android, LinuxPlayer }
 
 	public struct Touch
 	{

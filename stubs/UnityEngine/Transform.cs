@@ -16,12 +16,6 @@ namespace UnityEngine
 		public Vector3 localScale { get => m_LocalScale; set => m_LocalScale = value; }
 		public Quaternion localRotation { get => Quaternion.Euler(0, 0, m_Angle); set => m_Angle = value.z; }
 		public Vector3 localEulerAngles { get => new Vector3(0, 0, m_Angle); set => m_Angle = Mathf.Repeat(value.z, 360); }
-		public Quaternion rotation
-		{
-			get => Quaternion.Euler(0, 0, WorldAngle);
-			set => m_Angle = Mathf.Repeat(value.z - (m_Parent ? m_Parent.WorldAngle : 0), 360);
-		}
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		float WorldAngle => m_Angle + (m_Parent ? m_Parent.WorldAngle : 0);
 
 		public Vector3 lossyScale => m_Parent ? Vector3.Scale(m_Parent.lossyScale, m_LocalScale) : m_LocalScale;

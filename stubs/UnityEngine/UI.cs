@@ -84,7 +84,6 @@ namespace UnityEngine.UI
 
 	public class Selectable : MonoBehaviour
 	{
-		public bool interactable = true;
 	}
 
 	public class Button : Selectable, IPointerClickHandler
@@ -94,7 +93,7 @@ namespace UnityEngine.UI
 
 		public void OnPointerClick(PointerEventData eventData)
 		{
-			if (interactable) onClick.Invoke();
+			onClick.Invoke();
 		}
 	}
 
@@ -118,7 +117,7 @@ namespace UnityEngine.UI
 
 		public void OnPointerClick(PointerEventData eventData)
 		{
-			if (interactable) isOn = !isOn;
+			isOn = !isOn;
 		}
 	}
 }

@@ -102,16 +102,6 @@ public class LevelUIController : MonoBehaviour
 		});
 	}
 
-	public void HideFirstBar()
-	{
-		firstBar.DOKill();
-		AudioManager.Instance.PlaySoundEffect("UI/RopeSwing", 1f);
-		firstBar.DOAnchorPosX(-90, 0.4f).SetEase(Ease.InBack).OnComplete(() =>
-		{
-			firstBar.gameObject.SetActive(false);
-		});
-	}
-
 	public void ShowProgressChangeAnim()
 	{
 		btnProgress.DOKill();

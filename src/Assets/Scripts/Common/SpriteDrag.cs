@@ -52,12 +52,14 @@ public class SpriteDrag : MonoBehaviour
 			var position = mouse + (isDragOriginPoint ? (Vector3)dragOffset : m_GrabOffset);
 			position.z = HomeWorldZ() + dragOffsetZ;
 			transform.position = position;
-			OnDragAction?.Invoke(gameObject);
+			if (OnDragAction != null)
+				OnDragAction(gameObject);
 		}
 		else
 		{
 			m_Dragging = false;
-			OnEndDragAction?.Invoke(gameObject);
+			if (OnEndDragAction != null)
+				OnEndDragAction(gameObject);
 		}
 	}
 
@@ -65,7 +67,11 @@ public class SpriteDrag : MonoBehaviour
 	{
 		transform.DOKill();
 		transform.DOLocalMove(m_HomePosition, BackDuration);
-		transform.DOScale(m_HomeScale, BackDuration).OnComplete(() => OnTweenBackAction?.Invoke(this));
+		transform.DOScale(m_HomeScale, BackDuration).OnComplete(() =>
+		{
+			if (OnTweenBackAction != null)
+				OnTweenBackAction(this);
+		});
 	}
 
 	public void SetDefaultPosition()

@@ -47,12 +47,4 @@ public class TalkUIController : MonoBehaviour
 	{
 		btnNext.SetActive(true);
 	}
-
-	public void OnClickNext()
-	{
-		AudioManager.Instance.PlaySoundEffect("UI/button_common");
-		btnNext.SetActive(false);
-		if (onNext != null)
-			onNext();
-	}
 }

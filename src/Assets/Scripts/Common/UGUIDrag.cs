@@ -85,7 +85,8 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
 		if (!isDragging)
 			return;
 		isDragging = false;
-		OnEndDragAction?.Invoke(this, eventData);
+		if (OnEndDragAction != null)
+			OnEndDragAction(this, eventData);
 		onEndDrag.Invoke(this);
 		BackPosition(-1);
 	}
@@ -129,7 +130,8 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
 	{
 		m_GoingBack = false;
 		UpdateOffset();
-		OnTweenOverAction?.Invoke(this);
+		if (OnTweenOverAction != null)
+			OnTweenOverAction(this);
 	}
 
 	void PutHome()
