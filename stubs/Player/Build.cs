@@ -54,6 +54,59 @@ namespace Player
 			return target;
 		}
 
+		public static T Hidden<T>(T c) where T : Component
+		{
+			c.gameObject.SetActive(false);
+			return c;
+		}
+
+		public static SpriteRenderer Sr(string name, Transform parent, float x = 0, float y = 0, bool active = true)
+		{
+			var sr = Go<SpriteRenderer>(name, parent, x, y);
+			sr.gameObject.SetActive(active);
+			return sr;
+		}
+
+		// A blank placeholder sprite of w by h pixels, 100 to a world unit.
+		public static Sprite Art(string name, int w = 32, int h = 32) => Sprite.Create(new Texture2D(w, h) { name = name }, new Rect(0, 0, w, h), Vector2.one * 0.5f);
+
+		// A sprite of w by h pixels the player paints on, its canvas shown through the renderer's material.
+		public static RenderTexturePainter Painter(string name, Transform parent, float x, float y, int w, int h)
+		{
+			var sr = Sr(name, parent, x, y);
+			sr.sprite = Art(name, w, h);
+			var painter = sr.gameObject.AddComponent<RenderTexturePainter>();
+			sr.material = painter.canvasMat = new Material(name);
+			return painter;
+		}
+
+		// A drag slot: it drags a child Icon, or itself when icon is false; the trigger point is the centre of what it drags.
+		public static UGUIDrag Drag(string name, Transform parent, float x, float y, float size, bool icon = true)
+		{
+			var slot = Ui<Image>(name, parent, x, y, size, size);
+			var drag = slot.gameObject.AddComponent<UGUIDrag>();
+			drag.dragTarget = icon ? Ui<Image>("Icon", slot.transform, 0, 0, size, size).With(i => i.raycastTarget = false).rectTransform : slot.rectTransform;
+			drag.triggerPos = Ui("Trigger", drag.dragTarget, 0, 0, 0, 0);
+			return drag;
+		}
+
+		public static T Tool<T>(string name, Transform parent, float x, float y, float size, bool icon = true) where T : BaseTool
+		{
+			var drag = Drag(name, parent, x, y, size, icon);
+			var tool = drag.gameObject.AddComponent<T>();
+			tool.drager = drag;
+			return tool;
+		}
+
+		// A tool that raises its hover event over the colliders.
+		public static CollisionTriggerTool Trigger(string name, Transform parent, float x, float y, float size, UnityAction<CollisionTriggerTool> onHover, bool icon, params Collider2D[] colliders)
+		{
+			var tool = Tool<CollisionTriggerTool>(name, parent, x, y, size, icon);
+			tool.colliders = colliders;
+			tool.onHover.AddListener(onHover);
+			return tool;
+		}
+
 		// The particles every level page plays, under the page.
 		public static void Particles(GamePageManager page)
 		{

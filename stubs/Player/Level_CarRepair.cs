@@ -17,26 +17,6 @@ namespace Player
 			Engine.RegisterPrefab("CarWirePopup", CarWirePopupPrefab);
 		}
 
-		// A drag tool on a raycast slot; it drags a child icon, or itself when icon is false; its trigger point is the Tip.
-		static T Tool<T>(string name, Transform parent, float x, float y, float size, bool icon = true) where T : BaseTool
-		{
-			var slot = Ui<Image>(name, parent, x, y, size, size);
-			var drag = slot.gameObject.AddComponent<UGUIDrag>();
-			drag.dragTarget = icon ? Ui<Image>("Icon", slot.transform, 0, 0, size, size).With(i => i.raycastTarget = false).rectTransform : slot.rectTransform;
-			drag.triggerPos = Ui("Tip", drag.dragTarget, -20, 20, 10, 10);
-			var tool = slot.gameObject.AddComponent<T>();
-			tool.drager = drag;
-			return tool;
-		}
-
-		static CollisionTriggerTool Trigger(string name, Transform parent, float x, float y, float size, UnityAction<CollisionTriggerTool> onHover, bool icon, params Collider2D[] colliders)
-		{
-			var tool = Tool<CollisionTriggerTool>(name, parent, x, y, size, icon);
-			tool.colliders = colliders;
-			tool.onHover.AddListener(onHover);
-			return tool;
-		}
-
 		// A collider (world units in the level, UI units in a popup) with marker children at the given offsets.
 		static BoxCollider2D Box(string name, Transform parent, float x, float y, float size, params float[] points)
 		{
@@ -44,12 +24,6 @@ namespace Player
 			for (int i = 0; i < points.Length; i += 2)
 				Go("p" + (i / 2 + 1), box.transform, points[i], points[i + 1]);
 			return box;
-		}
-
-		static T Hidden<T>(T c) where T : Component
-		{
-			c.gameObject.SetActive(false);
-			return c;
 		}
 
 		static Image Hint(string name, Transform parent, float x, float y) => Hidden(Ui<Image>(name, parent, x, y, 60, 60).With(i => i.raycastTarget = false));

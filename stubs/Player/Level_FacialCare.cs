@@ -1,6 +1,5 @@
 // Stand-in for Unity's scene and prefab files: the facial care level and its popups.
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using static Player.Build;
 
@@ -92,18 +91,18 @@ namespace Player
 			var left = Ui("Left", canvas, -568, 0, 0, 0);
 			ui.firstBar = Ui("FirstBar", left, -90, 0, 140, 640);
 			Ui<Image>("Bg", ui.firstBar, 0, 0, 140, 640);
-			var foamTool = view.foamTool = Tool<FoamTool>(ui.firstBar, "Tool1", 250);
+			var foamTool = view.foamTool = Tool<FoamTool>("Tool1", ui.firstBar, 0, 250, 100);
 			foamTool.painterCanvas = foam;
 			foamTool.onComplete.AddListener(view.OnTool1Complete);
-			var tweezers = Trigger(ui.firstBar, "Tool2", 150, view.OnTool2Hover, browsAndPlate);
+			var tweezers = Trigger("Tool2", ui.firstBar, 0, 150, 100, view.OnTool2Hover, true, browsAndPlate);
 			tweezers.onStartDrag.AddListener(view.OnTool2StartDrag);
 			tweezers.drager.dragTarget.gameObject.AddComponent<Animator>();
 			for (int i = 0; i < 3; i++)
 				eyebrows[i].m_UIDragEyebrow = Hidden(Ui<Image>("Eyebrow" + (i + 1), tweezers.drager.dragTarget, 0, 0, 50, 30)).rectTransform;
-			Trigger(ui.firstBar, "Tool3", 50, view.OnTool3Hover, beans);
-			Trigger(ui.firstBar, "Tool4", -50, view.OnTool4Hover, faceCollider);
-			Trigger(ui.firstBar, "Tool5", -150, view.OnTool5Hover, spots).onStartDrag.AddListener(_ => view.OnTool5StartDrag());
-			var cleanTool = Hidden(Tool<FoamCleanTool>(ui.firstBar, "Tool6", 250));
+			Trigger("Tool3", ui.firstBar, 0, 50, 100, view.OnTool3Hover, true, beans);
+			Trigger("Tool4", ui.firstBar, 0, -50, 100, view.OnTool4Hover, true, faceCollider);
+			Trigger("Tool5", ui.firstBar, 0, -150, 100, view.OnTool5Hover, true, spots).onStartDrag.AddListener(_ => view.OnTool5StartDrag());
+			var cleanTool = Hidden(Tool<FoamCleanTool>("Tool6", ui.firstBar, 0, 250, 100));
 			cleanTool.painterCanvas = foam;
 			cleanTool.onComplete.AddListener(view.OnTool6Complete);
 
@@ -123,31 +122,7 @@ namespace Player
 			ui.btnProgress = Button<Image>("BtnProgress", Ui("Right", canvas, 568, 0, 0, 0), 100, 0, 100, 100, () => ui.ShowChecklistPopup(ui.btnProgress)).rectTransform;
 			ui.handTip = Hidden(Ui<Image>("HandTip", canvas, 0, 0, 80, 80).With(i => i.raycastTarget = false)).rectTransform;
 
-			// A tool in the bar: its slot image, the icon it drags and the trigger point at the icon's centre.
-			T Tool<T>(Transform bar, string name, float y) where T : BaseTool
-			{
-				var tool = Ui<Image>(name, bar, 0, y, 100, 100).gameObject.AddComponent<T>();
-				tool.drager = tool.gameObject.AddComponent<UGUIDrag>();
-				tool.drager.dragTarget = Ui<Image>("Icon", tool.transform, 0, 0, 100, 100).rectTransform;
-				tool.drager.triggerPos = Ui("Trigger", tool.drager.dragTarget, 0, 0, 0, 0);
-				return tool;
-			}
-
-			CollisionTriggerTool Trigger(Transform bar, string name, float y, UnityAction<CollisionTriggerTool> onHover, params Collider2D[] colliders)
-			{
-				var tool = Tool<CollisionTriggerTool>(bar, name, y);
-				tool.colliders = colliders;
-				tool.onHover.AddListener(onHover);
-				return tool;
-			}
-
 			BoxCollider2D Box(GameObject go, float w, float h) => go.AddComponent<BoxCollider2D>().With(c => c.size = new Vector2(w, h));
-
-			T Hidden<T>(T c) where T : Component
-			{
-				c.gameObject.SetActive(false);
-				return c;
-			}
 		}
 
 		static GameObject BeanPopupPrefab()

@@ -32,18 +32,18 @@ namespace Player
 				view.bella = Go<Animator>("Bella", view.transform, 10, 0).transform;
 				var face = Go("face", Go("body", Go("root", view.bella).transform).transform, -0.15f, 1).transform;
 				var backHair = Go("backhair1", face).transform;
-				view.m_BackHair1 = Spr("backhair1", backHair, 0, 0.8f);
-				view.m_BackHair2 = Spr("backhair2", backHair, 0, 0.8f, false);
-				view.m_BackHair3 = Spr("backhair3", backHair, 0, 0.8f, false);
+				view.m_BackHair1 = Sr("backhair1", backHair, 0, 0.8f);
+				view.m_BackHair2 = Sr("backhair2", backHair, 0, 0.8f, false);
+				view.m_BackHair3 = Sr("backhair3", backHair, 0, 0.8f, false);
 				var zafa1 = Go("zafa1", face).transform;
-				Spr("hair2", zafa1, 0, 1.2f, false);
-				Spr("zafa3", zafa1, 0, 1.2f, false);
+				Sr("hair2", zafa1, 0, 1.2f, false);
+				Sr("zafa3", zafa1, 0, 1.2f, false);
 				var hair = Go("hair", face).transform;
 				var front = Go("hair", hair).transform;
-				Spr("hairfront_1", front, 0, 1.3f);
-				Spr("hairfront_2", front, 0, 1.3f, false);
-				Spr("hairfront_3", front, 0, 1.3f, false);
-				Spr("zafa2", Go("zafa2", Go("zafa2", hair).transform).transform, 0.6f, 1.2f, false);
+				Sr("hairfront_1", front, 0, 1.3f);
+				Sr("hairfront_2", front, 0, 1.3f, false);
+				Sr("hairfront_3", front, 0, 1.3f, false);
+				Sr("zafa2", Go("zafa2", Go("zafa2", hair).transform).transform, 0.6f, 1.2f, false);
 				view.m_IdleAnimMat1 = new Material("IdleAnim1");
 				view.m_IdleAnimMat2 = new Material("IdleAnim2");
 				view.m_IdleAnimMat3 = new Material("IdleAnim3");
@@ -53,19 +53,19 @@ namespace Player
 
 				view.leftEyeShadow = Painter("LeftEyeShadow", face, -0.45f, 0.5f, 60, 30);
 				view.rightEyeshadow = Painter("RightEyeShadow", face, 0.45f, 0.5f, 60, 30);
-				view.leftEyelash = Spr("LeftEyelash", face, -0.45f, 0.55f);
-				view.rightEyelash = Spr("RightEyelash", face, 0.45f, 0.55f);
-				view.leftSticker = Spr("LeftSticker", face, -0.5f, 0.3f);
-				view.rightSticker = Spr("RightSticker", face, 0.5f, 0.3f);
+				view.leftEyelash = Sr("LeftEyelash", face, -0.45f, 0.55f);
+				view.rightEyelash = Sr("RightEyelash", face, 0.45f, 0.55f);
+				view.leftSticker = Sr("LeftSticker", face, -0.5f, 0.3f);
+				view.rightSticker = Sr("RightSticker", face, 0.5f, 0.3f);
 				view.eyeContainer = Go("EyeContainer", face, 0, 0.5f).transform;
 				view.eyeContainer.localScale = Vector3.one * 0.15f;
 				view.m_BlusherRoot = Go("Blusher", face, 0, -0.3f).transform;
 				for (int i = 1; i <= 4; i++)
-					Spr("blusher_" + i, view.m_BlusherRoot, 0, 0, false);
+					Sr("blusher_" + i, view.m_BlusherRoot, 0, 0, false);
 				view.lipstickCanvas = Painter("Lipstick", face, 0, -0.46f, 50, 20);
-				view.mouthLight = Spr("MouthLight", face, 0, -0.46f);
+				view.mouthLight = Sr("MouthLight", face, 0, -0.46f);
 				view.mouthLight.material = new Material("MouthLight");
-				view.mouthSticker = Spr("MouthSticker", face, 0.2f, -0.46f);
+				view.mouthSticker = Sr("MouthSticker", face, 0.2f, -0.46f);
 				view.mouthContainer = Go("MouthContainer", face, 0, -0.46f).transform;
 
 				var canvas = Canvas("Canvas", 0);
@@ -93,25 +93,6 @@ namespace Player
 					Icon("blusher_" + i, ui.blusherIcons, 0, 300 - 120 * i, i == 4, view.ChangeBlusher);
 			}
 
-			static SpriteRenderer Spr(string name, Transform parent, float x, float y, bool active = true)
-			{
-				var sr = Go<SpriteRenderer>(name, parent, x, y);
-				sr.gameObject.SetActive(active);
-				return sr;
-			}
-
-			static Sprite Art(string name, int w = 64, int h = 64) => Sprite.Create(new Texture2D(w, h) { name = name }, new Rect(0, 0, w, h), Vector2.one * 0.5f);
-
-			// A sprite the player paints on, its canvas shown through the renderer's material.
-			static RenderTexturePainter Painter(string name, Transform parent, float x, float y, int w, int h)
-			{
-				var sr = Spr(name, parent, x, y);
-				sr.sprite = Art(name, w, h);
-				var painter = sr.gameObject.AddComponent<RenderTexturePainter>();
-				sr.material = painter.canvasMat = new Material(name);
-				return painter;
-			}
-
 			// A tool's target: a box collider, with the four points a tool strokes through when asked.
 			static BoxCollider2D Zone(string name, Transform parent, float x, float y, float w, float h, bool points)
 			{
@@ -122,18 +103,11 @@ namespace Player
 				return zone;
 			}
 
-			// A tool in a bar: the slot takes the drag, its icon follows the pointer, the trigger point sits at the icon's tip.
+			// A tool in a bar, its dragging tip beside the slot.
 			static void Tool(string name, Transform bar, float y, Collider2D zone, UnityAction<CollisionTriggerTool> onHover)
 			{
-				var slot = Ui<Image>(name, bar, 0, y, 100, 100);
-				var drag = slot.gameObject.AddComponent<UGUIDrag>();
-				drag.dragTarget = Ui<Image>("Icon", slot.transform, 0, 0, 90, 90).rectTransform;
-				drag.triggerPos = Ui("Trigger", drag.dragTarget, -10, 10, 0, 0);
-				var tool = slot.gameObject.AddComponent<CollisionTriggerTool>();
-				tool.drager = drag;
-				tool.colliders = new[] { zone };
-				tool.onHover.AddListener(onHover);
-				tool.draggingTip = Ui<Image>("Tip", slot.transform, 60, 0, 40, 40).With(i => i.raycastTarget = false).gameObject;
+				var tool = Trigger(name, bar, 0, y, 100, onHover, true, zone);
+				tool.draggingTip = Ui<Image>("Tip", tool.transform, 60, 0, 40, 40).With(i => i.raycastTarget = false).gameObject;
 			}
 
 			static ToolIconButton Icon(string name, Transform parent, float x, float y, bool locked, UnityAction<GameObject> onClick)
@@ -176,7 +150,7 @@ namespace Player
 				var diamods = Go("Diamods", container).transform;
 				for (int i = 0; i < 3; i++)
 				{
-					var diamond = Spr("Diamond" + (i + 1), diamods, 2.4f, 0.8f - 0.8f * i);
+					var diamond = Sr("Diamond" + (i + 1), diamods, 2.4f, 0.8f - 0.8f * i);
 					diamond.sprite = Art("Diamond");
 					diamond.gameObject.AddComponent<BoxCollider2D>().size = Vector2.one * 0.4f;
 					diamond.gameObject.AddComponent<SpriteDrag>().dragCheckUGUI = false;
@@ -189,8 +163,8 @@ namespace Player
 				var popup = Popup<MakeupEyePopupController>("MakeupEyePopup", 20, 900, 600);
 				var area = Area(popup, "Eye");
 				popup.eyeshadowPaint = Painter("Eyeshadow", area, 0, 0.3f, 300, 120);
-				popup.eyelash = Spr("Eyelash", area, 0, 0.5f);
-				popup.stick = Spr("Sticker", area, 1, -0.2f);
+				popup.eyelash = Sr("Eyelash", area, 0, 0.5f);
+				popup.stick = Sr("Sticker", area, 1, -0.2f);
 				popup.eyeContainer = Diamonds("EyeContainer", area);
 				Icons(popup.container, "Color", 3, -400, -220, popup.ChangeEyeshadowColor);
 				Icons(popup.container, "Lash", 2, -90, -220, popup.ChangeEyelash);
@@ -203,7 +177,7 @@ namespace Player
 				var popup = Popup<MakeupLisptickPopupController>("MakeupMouthPopup", 20, 900, 600);
 				var area = Area(popup, "Mouth");
 				popup.lisptickPaint = Painter("Lipstick", area, 0, 0.3f, 300, 120);
-				popup.sticker = Spr("Sticker", area, 1, -0.2f);
+				popup.sticker = Sr("Sticker", area, 1, -0.2f);
 				popup.mouthContainer = Diamonds("MouthContainer", area);
 				Icons(popup.container, "Color", 3, -400, -220, popup.ChangeLipstickColor);
 				Icons(popup.container, "Sticker", 2, 0, -220, popup.ChangeSticker);

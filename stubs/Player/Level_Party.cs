@@ -161,8 +161,6 @@ namespace Player
 			return button;
 		}
 
-		static Sprite Art(string name) => Sprite.Create(new Texture2D(32, 32) { name = name }, new Rect(0, 0, 32, 32), Vector2.one * 0.5f);
-
 		static GameObject PumpPopupPrefab()
 		{
 			var popup = Popup<PumpPopup>("PumpPopup", 20);

@@ -1,8 +1,6 @@
 // Stand-in for Unity's scene and prefab files: the spa level.
-using System;
 using MILELOR;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using static Player.Build;
 
@@ -79,22 +77,22 @@ namespace Player
 
 			var bar = ui.firstBar = Ui("FirstBar", left, -90, 0, 120, Screen.height);
 			Ui<Image>("Bg", bar, 0, 0, 120, Screen.height);
-			Hover(bar, "Brush", 0, view.OnHoverHair, hairDirty);
-			Hover(bar, "Tissue", 1, view.OnHoverTear, tears);
-			Hover(bar, "Towel", 2, view.OnHoverWater, waters);
-			Hover(bar, "EyeDrops", 3, view.OnHoverEye, eyes);
-			Go<ParticleSystem>("Puff", Hover(bar, "Powder", 4, view.OnHoverBlood, bloods).drager.dragTarget);
-			var wipe = Tool<ScribbleCleanTool>(bar, "Wipe", 5);
+			Tipped(Trigger("Brush", bar, 0, 300, 80, view.OnHoverHair, true, hairDirty));
+			Tipped(Trigger("Tissue", bar, 0, 215, 80, view.OnHoverTear, true, tears));
+			Tipped(Trigger("Towel", bar, 0, 130, 80, view.OnHoverWater, true, waters));
+			Tipped(Trigger("EyeDrops", bar, 0, 45, 80, view.OnHoverEye, true, eyes));
+			Go<ParticleSystem>("Puff", Tipped(Trigger("Powder", bar, 0, -40, 80, view.OnHoverBlood, true, bloods)).drager.dragTarget);
+			var wipe = Tipped(Tool<ScribbleCleanTool>("Wipe", bar, 0, -125, 80));
 			wipe.painterCanvas = new[] { view.makeupDirty };
 			wipe.onComplete.AddListener(view.OnTool4Complete);
-			var foam = view.foamTool = Tool<FoamTool>(bar, "Cream", 6);
+			var foam = view.foamTool = Tipped(Tool<FoamTool>("Cream", bar, 0, -210, 80));
 			foam.painterCanvas = cream;
 			foam.onComplete.AddListener(view.OnTool5Complete);
-			var clean = Tool<FoamCleanTool>(bar, "Tool6", 6);
+			var clean = Tipped(Tool<FoamCleanTool>("Tool6", bar, 0, -210, 80));
 			clean.painterCanvas = cream;
 			clean.onComplete.AddListener(view.OnTool6Complete);
 			clean.gameObject.SetActive(false);
-			var shower = Tool(bar, "Shower", 7);
+			var shower = Drag("Shower", bar, 0, -295, 80);
 			Go<ParticleSystem>("Water", shower.dragTarget);
 			shower.onBeginDrag.AddListener(view.OnTool1StartDrag);
 			shower.onDrag.AddListener(view.OnTool1Drag);
@@ -102,55 +100,17 @@ namespace Player
 
 			ui.handTip = Ui<Image>("HandTip", canvas, 0, 0, 80, 80).With(i => i.raycastTarget = false).rectTransform;
 			ui.handTip.gameObject.SetActive(false);
-		}
 
-		static SpriteRenderer Sr(string name, Transform parent, float x = 0, float y = 0, bool active = true)
-		{
-			var sr = Go<SpriteRenderer>(name, parent, x, y);
-			sr.gameObject.SetActive(active);
-			return sr;
+			// A bar tool with the tip it shows while dragged.
+			T Tipped<T>(T tool) where T : BaseTool
+			{
+				tool.draggingTip = Ui<Image>("Tip", tool.drager.dragTarget, 0, 0, 100, 100).With(i => i.raycastTarget = false).gameObject;
+				return tool;
+			}
 		}
 
 		// A face spot a tool works on: a sprite with its box collider.
-		static SpriteRenderer Spot(string name, Transform parent, float x, float y, float w = 0.2f, float h = 0.2f)
-		{
-			var sr = Sr(name, parent, x, y);
-			sr.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(w, h);
-			return sr;
-		}
-
-		// A paint canvas over a sprite of w by h pixels (100 to a world unit), larger than the brush.
-		static RenderTexturePainter Painter(string name, Transform parent, float x, float y, int w, int h)
-		{
-			var sr = Sr(name, parent, x, y);
-			sr.sprite = Sprite.Create(new Texture2D(w, h) { name = name }, new Rect(0, 0, w, h), Vector2.one * 0.5f);
-			return sr.gameObject.AddComponent<RenderTexturePainter>();
-		}
-
-		// A tool slot of the bar: the slot takes the press, its Icon is dragged, the trigger point at the icon's centre.
-		static UGUIDrag Tool(Transform bar, string name, int slot)
-		{
-			var drag = Ui<Image>(name, bar, 0, 300 - slot * 85, 80, 80).gameObject.AddComponent<UGUIDrag>();
-			drag.dragTarget = Ui<Image>("Icon", drag.transform, 0, 0, 80, 80).With(i => i.raycastTarget = false).rectTransform;
-			drag.triggerPos = Ui("Trigger", drag.dragTarget, 0, 0, 10, 10);
-			return drag;
-		}
-
-		static T Tool<T>(Transform bar, string name, int slot) where T : BaseTool
-		{
-			var drag = Tool(bar, name, slot);
-			var tool = drag.gameObject.AddComponent<T>();
-			tool.drager = drag;
-			tool.draggingTip = Ui<Image>("Tip", drag.dragTarget, 0, 0, 100, 100).With(i => i.raycastTarget = false).gameObject;
-			return tool;
-		}
-
-		static CollisionTriggerTool Hover(Transform bar, string name, int slot, UnityAction<CollisionTriggerTool> onHover, params SpriteRenderer[] targets)
-		{
-			var tool = Tool<CollisionTriggerTool>(bar, name, slot);
-			tool.colliders = Array.ConvertAll(targets, t => (Collider2D)t.GetComponent<BoxCollider2D>());
-			tool.onHover.AddListener(onHover);
-			return tool;
-		}
+		static BoxCollider2D Spot(string name, Transform parent, float x, float y, float w = 0.2f, float h = 0.2f) =>
+			Sr(name, parent, x, y).gameObject.AddComponent<BoxCollider2D>().With(c => c.size = new Vector2(w, h));
 	}
 }

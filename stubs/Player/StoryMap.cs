@@ -53,10 +53,10 @@ namespace Player
 			view.m_Pool1AnimationMat = new Material("Pool1Animation");
 			view.m_Pool2AnimationMat = new Material("Pool2Animation");
 			view.m_WaterAnimationMat = new Material("WaterAnimation");
-			view.mapStatusGray = StatusSprite("gray");
-			view.mapStatusUnlocked = StatusSprite("unlocked");
-			view.mapStatusCurrent = StatusSprite("current");
-			view.mapStatusClick = StatusSprite("click");
+			view.mapStatusGray = Art("gray", 64, 64);
+			view.mapStatusUnlocked = Art("unlocked", 64, 64);
+			view.mapStatusCurrent = Art("current", 64, 64);
+			view.mapStatusClick = Art("click", 64, 64);
 			view.roadLvs = Go("RoadLvs", view.container).transform;
 			float[,] nodes = { { -4, -2 }, { -2, -1 }, { 0, -2 }, { 2, -1 }, { 4, 0 } };
 			for (int i = 0; i < 5; i++)
@@ -78,7 +78,5 @@ namespace Player
 			ui.btnSound.graphic = Ui<Image>("Off", ui.btnSound.transform, 0, 0, 100, 100);
 			ui.btnSound.graphic.raycastTarget = false;
 		}
-
-		static Sprite StatusSprite(string name) => Sprite.Create(new Texture2D(64, 64) { name = name }, new Rect(0, 0, 64, 64), Vector2.one * 0.5f);
 	}
 }
