@@ -156,7 +156,7 @@ namespace Player
 		{
 			Engine.SetTouches(Touch(0, at.x - 120, at.y, TouchPhase.Began), Touch(1, at.x + 120, at.y, TouchPhase.Began));
 			Engine.Step();
-			Engine.SetTouches(Touch(0, at.x - 60, at.y, TouchPhase.Moved), Touch(1, at.x + 60, at.y, TouchPhase.Began));
+			Engine.SetTouches(Touch(0, at.x - 60, at.y, TouchPhase.Moved), Touch(1, at.x + 60, at.y, TouchPhase.Moved));
 			Engine.Step();
 			Engine.SetTouches();
 			Engine.Step();
