@@ -51,7 +51,9 @@ public class CarRepairTests
 		Assert.Equal("carcrash", Game.Find<Spine.Unity.SkeletonAnimation>("Story/Container/CarAnim").AnimationName);
 		Assert.False(Active(Bar));
 
-		output += game.Run("wait 31");
+		output += game.Run("wait 14");
+		Assert.EndsWith("dialog/carrepair_1.png", Game.Find<UnityEngine.UI.Image>("DialogManager/Dialog").sprite.name);
+		output += game.Run("wait 17");
 		var order = new[] { "carCrash", "carrepair_1", "carrepair_2", "carrepair_3", "bgm" }.Select(s => output.IndexOf("sound: Level_CarRepair/" + s)).ToArray();
 		Assert.True(order[0] >= 0 && order.SequenceEqual(order.OrderBy(i => i)));
 		Assert.False(Active("Story"));
@@ -74,6 +76,7 @@ public class CarRepairTests
 			Assert.Equal((drag.transform, Vector3.zero), (drag.dragTarget.parent, drag.dragTarget.localPosition));
 		}
 		Assert.Contains("popup: ChangeTyrePopup opened", game.Run($"drag {Bar}Tyre {Car}TyreOld\nwait 3"));
+		Assert.DoesNotContain(AudioManager.Instance.gameObject.GetComponents<AudioSource>(), s => s.isPlaying && s.clip.name == "metal2");
 	}
 
 	[Fact]

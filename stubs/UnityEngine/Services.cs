@@ -155,10 +155,11 @@ namespace UnityEngine
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		readonly string m_Url;
+		readonly int m_Frame = Time.frameCount;
 		public byte[] bytes { get; }
 		public string error { get; }
-		public bool isDone => true;
-		public override bool keepWaiting => false;
+		public bool isDone => Time.frameCount > m_Frame;
+		public override bool keepWaiting => !isDone;
 
 		public WWW(string url)
 		{
@@ -175,6 +176,7 @@ namespace UnityEngine
 			get
 			{
 				var tex = new Texture2D(2, 2);
+				if (!isDone) return tex;
 				tex.LoadImage(bytes);
 				tex.name = m_Url;
 				return tex;

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Xml.Linq;
@@ -47,16 +48,24 @@ public class DialogManager : MonoBehaviour
 	public void ShowDialog(int index)
 	{
 		HideAll();
-		var www = new WWW(FileUtil.streamingAssetPath + m_Dialogs[index][0]);
-		var texture = www.texture;
-		m_Image.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.one * 0.5f);
-		m_Image.gameObject.SetActive(true);
+		StartCoroutine(LoadDialogImage(m_Dialogs[index][0]));
 		m_Voice = m_Dialogs[index][1];
 		AudioManager.Instance.PlayMusic(m_Voice);
 	}
 
+	IEnumerator LoadDialogImage(string path)
+	{
+		var www = new WWW(FileUtil.streamingAssetPath + path);
+		yield return www;
+		var texture = www.texture;
+		m_Image.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.one * 0.5f);
+		m_Image.gameObject.SetActive(true);
+		www.Dispose();
+	}
+
 	public void HideAll()
 	{
+		StopAllCoroutines();
 		m_Image.gameObject.SetActive(false);
 		if (m_Voice != null)
 			AudioManager.Instance.StopMusicByPath(m_Voice);
