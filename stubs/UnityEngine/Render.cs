@@ -130,12 +130,18 @@ namespace UnityEngine
 		}
 	}
 
+	public class Shader : Object
+	{
+		public static Shader Find(string name) => new Shader { name = name };
+	}
+
 	public class Material : Object
 	{
 		Dictionary<string, float> m_Floats = new Dictionary<string, float>();
 		Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
 
 		public Material(string name) { this.name = name; }
+		public Material(Shader shader) : this(shader.name) { }
 
 		public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
 		public void SetFloat(string property, float value) => m_Floats[property] = value;
