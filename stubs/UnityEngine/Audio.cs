@@ -6,12 +6,13 @@ namespace UnityEngine
 	public class AudioClip : Object
 	{
 		public float length { get; private set; }
+		internal string path;
 
-		internal static AudioClip FromWav(string name, byte[] data)
+		internal static AudioClip FromWav(string path, byte[] data)
 		{
 			int rate = BitConverter.ToInt32(data, 24), bytesPerSecond = BitConverter.ToInt32(data, 28);
 			int dataSize = BitConverter.ToInt32(data, 40);
-			return new AudioClip { name = name, length = rate > 0 ? dataSize / (float)bytesPerSecond : 0 };
+			return new AudioClip { name = System.IO.Path.GetFileName(path), path = path, length = rate > 0 ? dataSize / (float)bytesPerSecond : 0 };
 		}
 	}
 
@@ -30,14 +31,14 @@ namespace UnityEngine
 			if (!clip) return;
 			m_Playing = true;
 			m_StartTime = Time.time;
-			Engine.Print("sound: " + clip.name);
+			Engine.Print("sound: " + clip.path);
 		}
 
 		public void Stop() => m_Playing = false;
 
 		public void PlayOneShot(AudioClip oneShot, float volumeScale = 1)
 		{
-			if (oneShot) Engine.Print("sound: " + oneShot.name);
+			if (oneShot) Engine.Print("sound: " + oneShot.path);
 		}
 	}
 

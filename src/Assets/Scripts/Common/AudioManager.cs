@@ -73,7 +73,7 @@ public class AudioManager : MonoBehaviour
 		string stopped = null;
 		foreach (var pair in m_Musics)
 		{
-			if (pair.Value.isPlaying && pair.Value.clip.name == path)
+			if (pair.Value.isPlaying && pair.Value.clip == GetClip(path))
 			{
 				if (replay)
 					pair.Value.Play();
@@ -108,7 +108,7 @@ public class AudioManager : MonoBehaviour
 	{
 		foreach (var source in m_Musics.Values)
 		{
-			if (source.clip.name == path)
+			if (source.clip == GetClip(path))
 				source.Stop();
 		}
 	}
