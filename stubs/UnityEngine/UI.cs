@@ -150,6 +150,14 @@ namespace UnityEngine.EventSystems
 
 		public bool IsPointerOverGameObject() => Raycast(Input.mousePosition) != null;
 
+		public bool IsPointerOverGameObject(int pointerId)
+		{
+			foreach (var touch in Input.touches)
+				if (touch.fingerId == pointerId)
+					return Raycast(touch.position) != null;
+			return false;
+		}
+
 		// The topmost active Graphic with raycastTarget under the screen point: a higher canvas sortingOrder first, then later in hierarchy order.
 		internal static GameObject Raycast(Vector2 screen)
 		{
