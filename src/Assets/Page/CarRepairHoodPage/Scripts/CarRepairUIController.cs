@@ -214,7 +214,7 @@ public class CarRepairUIController : MonoBehaviour
 		seq.Append(tool.drager.dragTarget.DOMove(tool.currentCollider.transform.position - Vector3.up * 0.2f, 0.2f));
 		seq.Append(tool.drager.dragTarget.DOScale(tool.drager.dragTarget.localScale.x + 0.2f, 0.4f));
 		seq.AppendInterval(0.2f);
-		seq.Append(tool.drager.dragTarget.DOScale(tool.drager.dragTarget.localScale.x - 0.2f, 0.4f));
+		seq.Append(tool.drager.dragTarget.DOScale(tool.drager.dragTarget.localScale.x, 0.4f));
 		seq.Play();
 		BlockLayer.Show("BlockLayer2");
 		seq.OnComplete(() =>
