@@ -242,7 +242,7 @@ public class PartyDecoaViewController : BaseView
     public void SetDecorateInfo(SpriteRenderer decorate, string imagePath, Vector3 pos, int sortingOrder)
     { 
         decorate.transform.localPosition = pos;
-        decorate.sortingOrder = 0;
+        decorate.sortingOrder = sortingOrder;
         StartCoroutine(LoadSpriteAndReplace(imagePath, decorate, (obj) => { }));
         decorate.GetComponentInChildren<ParticleSystem>().Play();
     }
