@@ -63,7 +63,7 @@ public class PartyDecoaStoryController : BaseView {
 		AudioManager.Instance.StopMusicByPath("Level_Party/swimmingsound");
 		yield return new WaitForSeconds(4f);
 
-		StartCoroutine(PartyDecoaManager.Instance.uiController.FlashWhiteScreen(.8f,.8f));
+		PartyDecoaManager.Instance.uiController.StartCoroutine(PartyDecoaManager.Instance.uiController.FlashWhiteScreen(.8f,.8f));
 		yield return new WaitForSeconds(.8f);
 		m_Bg2.sprite = BasePageManager.loadedSprite["Level_Party/bg3.png"];
 
