@@ -38,13 +38,17 @@ public class LoopView : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
 
         if (pos > ItemWidth / 2)
         {
-            pos = ItemWidth - pos;
+            pos = -(ItemWidth - pos);
         }
 
         fixDis = pos;
         if (Mathf.Abs(fixDis) > 0.1)//当离开屏幕时如果待修正距离大于0则需要修正位置
         {
             IsNeedFix = true;
+        }
+        else
+        {
+            IsNeedFix = false;
         }
         fixDis = fixDis / Mathf.Abs(fixDis);//除以绝对值得到偏移量的正负，取修正时方向
     }
@@ -360,7 +364,7 @@ public class MakeDrinkPopup : BasePopUp
         DropWaterAnimNode.DOScaleY(0, 0.1f);
         DropWaterAnimNode.DOLocalMoveY(-120, 0.1f).OnComplete(() =>
         {
-            DropWaterAnimNode.gameObject.SetActive(true);
+            DropWaterAnimNode.gameObject.SetActive(false);
             m_ColorIndex[WaterIndex] = index;
             if (WaterIndex == 2)
             {
