@@ -438,6 +438,7 @@ public class FacialCarePageViewController : BaseView
 
     public void OnMaskDragEnd(SpriteDragTool tool)
     {
+        tool.m_drag.OnTweenBackAction -= ResetMaskPostion;
         tool.m_drag.OnTweenBackAction += ResetMaskPostion;
     }
 
