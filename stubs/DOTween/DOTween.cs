@@ -141,12 +141,6 @@ namespace DG.Tweening
 
 		public static Sequence Sequence() => new Sequence();
 
-		public static void KillAll()
-		{
-			foreach (var t in s_Tweens) t.Kill();
-			s_Tweens.Clear();
-		}
-
 		internal static void Kill(object target, bool complete)
 		{
 			foreach (var t in s_Tweens.ToArray())

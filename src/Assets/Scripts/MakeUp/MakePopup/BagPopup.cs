@@ -104,7 +104,8 @@ public class BagPopup : BasePopUp
 
     public void ClosePopup()
     {
-        DOTween.KillAll();
+        foreach (var t in GetComponentsInChildren<Transform>(true))
+            t.DOKill();
         StopAllCoroutines();
         Close();
     }
