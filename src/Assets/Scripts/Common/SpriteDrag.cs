@@ -13,7 +13,7 @@ public class SpriteDrag : MonoBehaviour
 	public int dragRayCastMask;
 
 	public event Action<GameObject> OnDragAction;
-	public event Action<GameObject> OnEndDragAction;
+	public event Action<SpriteDrag> OnEndDragAction;
 	public event Action<SpriteDrag> OnTweenBackAction;
 
 	Vector3 m_HomePosition;
@@ -59,7 +59,7 @@ public class SpriteDrag : MonoBehaviour
 		{
 			m_Dragging = false;
 			if (OnEndDragAction != null)
-				OnEndDragAction(gameObject);
+				OnEndDragAction(this);
 		}
 	}
 

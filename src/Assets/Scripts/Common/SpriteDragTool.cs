@@ -19,7 +19,7 @@ public class SpriteDragTool : MonoBehaviour
 		m_drag.OnEndDragAction += OnEndDrag;
 	}
 
-	void OnEndDrag(GameObject dragged)
+	void OnEndDrag(SpriteDrag dragged)
 	{
 		onDragEnd.Invoke(this);
 		var own = dragged.GetComponent<Collider2D>();
@@ -27,7 +27,7 @@ public class SpriteDragTool : MonoBehaviour
 		{
 			if (c != own)
 			{
-				onHover.Invoke(dragged);
+				onHover.Invoke(dragged.gameObject);
 				return;
 			}
 		}

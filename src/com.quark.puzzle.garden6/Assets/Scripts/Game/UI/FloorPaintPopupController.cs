@@ -61,6 +61,7 @@ public class FloorPaintPopupController : BasePopUp
 
         RenderTexture.active = null;
         temp.Release();
+        Destroy(temp);
 
         Destroy(screenShotCamera.gameObject);
 
