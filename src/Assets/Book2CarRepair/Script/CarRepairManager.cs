@@ -53,7 +53,7 @@ using UnityEngine.UI;
             mask.DOFade(1, 0.5f).OnComplete(() =>
             {
                 storyController.gameObject.SetActive(false);
-                viewController.gameObject.gameObject.SetActive(true);
+                viewController.gameObject.SetActive(true);
 
                 viewController.OnPreloaded += delegate ()
                 {

@@ -1,4 +1,3 @@
-using DG;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -7,28 +6,23 @@ public class LogoController : MonoBehaviour, IPointerClickHandler
 {
     private float m_sc;
 
-    public LogoController()
-    {
-    }
-
     private void Start()
     {
-        this.m_sc = base.transform.localScale.x;
+        m_sc = transform.localScale.x;
     }
 
     public void OnPointerClick(PointerEventData eventData)
     {
-        base.enabled = false;
+        enabled = false;
         AudioManager.Instance.PlayMusic("Home/femalelogo0015", 1f, false, true);
         HomePageManager.Instance.logoAnimator.Play("kick");
-        base.StartCoroutine(this.WaitClickFinish());
+        StartCoroutine(WaitClickFinish());
         AudioManager.Instance.PlaySoundEffect("Home/logohit", 1f, 0f);
     }
 
     public IEnumerator WaitClickFinish()
     {
         yield return new WaitForSeconds(1.5f);
-        base.enabled = true;
-        yield break;
+        enabled = true;
     }
 }

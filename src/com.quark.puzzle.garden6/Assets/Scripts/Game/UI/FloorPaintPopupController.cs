@@ -239,7 +239,6 @@ public class FloorPaintPopupController : BasePopUp
             drager.isDragOriginPoint = true;
             drager.dragOffset = new Vector2(-0.25f, 0.25f);
             string[] layerNames = new string[] { "DropLayer" };
-            var maskLayer = LayerMask.GetMask(layerNames);
             drager.dragRayCastMask = LayerMask.GetMask(layerNames);
             drager.OnEndDragAction += (obj) =>
             {
