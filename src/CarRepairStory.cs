@@ -83,7 +83,7 @@ using UnityEngine.UI;
         public void StartEndAnim()
         {
             StartCoroutine(CarRepairManager.Instance.uiController.FlashWhiteScreen(0, 0.2f));
-            var i = CarRepairManager.Instance.viewController.GetSelectCarInde();
+            var i = CarRepairManager.Instance.viewController.GetSelectCarIndex();
             if (i != 0)
             {
                 var path = "Level_CarRepair/color/Colour_1_" + i + ".png";

@@ -25,7 +25,7 @@ namespace Player
 				page.preloadFolders = new[] { "Level_Makeup" };
 				Particles(page);
 
-				// Bella comes in from the right (Showbella) to x 0.9: her face is then at (0.75, 1).
+				// Bella comes in from the right (ShowBella) to x 0.9: her face is then at (0.75, 1).
 				var view = page.gameViewController = Go<MakeupGameViewController>("GameView");
 				view.preloadFolders = new[] { "Level_Makeup" };
 				view.m_Bg = Go<SpriteRenderer>("Bg", view.transform);

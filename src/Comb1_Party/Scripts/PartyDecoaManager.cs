@@ -32,7 +32,7 @@ public class PartyDecoaManager : GamePageManager {
 		ModuleManager.Instance.EnterModule("comb1.0_core_party_decoration",false);
 		
 		ShowSceneLock(UnlockManager.LEVEL_NAME_LIST[UnlockManager.LEVEL_PATRY],()=>{
-			StoryBoardPopup.ShowStoyBoardWithText("Level_Party/storyboard.png","Sunshine! Swimwear! Icy drinks! I can not swim but I love pool party!","Level_Party/storyboard",6).onCloseEvent.AddListener(()=>{
+			StoryBoardPopup.ShowStoryBoardWithText("Level_Party/storyboard.png","Sunshine! Swimwear! Icy drinks! I can not swim but I love pool party!","Level_Party/storyboard",6).onCloseEvent.AddListener(()=>{
 				uiController.StartCoroutine(uiController.ShowUI());
 			});
 		});

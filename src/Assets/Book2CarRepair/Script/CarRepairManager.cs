@@ -38,7 +38,7 @@ using UnityEngine.UI;
             ModuleManager.Instance.EnterModule("comb1.0_core_car_repair");
             ShowSceneLock(UnlockManager.LEVEL_NAME_LIST[UnlockManager.LEVEL_CARREPAIR], () =>
             {
-                StoryBoardPopup.ShowStoyBoardWithText("Level_CarRepair/storyboard.png", "I am drowning, I felt like I am dying, but I woke up. It's like a nightmare, I'm definitely missing something, what happened to me after all?", "Level_CarRepair/storyboard", 10).onCloseEvent.AddListener(()=>
+                StoryBoardPopup.ShowStoryBoardWithText("Level_CarRepair/storyboard.png", "I am drowning, I felt like I am dying, but I woke up. It's like a nightmare, I'm definitely missing something, what happened to me after all?", "Level_CarRepair/storyboard", 10).onCloseEvent.AddListener(()=>
                 {
                     storyController.ShowAnim();
                 });

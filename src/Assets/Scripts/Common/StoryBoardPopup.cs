@@ -10,7 +10,7 @@ public class StoryBoardPopup : BasePopUp
 	string m_VoicePath;
 	float m_Seconds;
 
-	public static StoryBoardPopup ShowStoyBoardWithText(string imagePath, string text, string voicePath, float seconds)
+	public static StoryBoardPopup ShowStoryBoardWithText(string imagePath, string text, string voicePath, float seconds)
 	{
 		var popup = Show<StoryBoardPopup>("StoryBoardPopup");
 		popup.m_ImagePath = imagePath;

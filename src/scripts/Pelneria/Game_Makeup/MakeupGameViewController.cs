@@ -59,7 +59,7 @@ public class MakeupGameViewController : BaseView
 	public SpriteRenderer m_BackHair2;
 	public SpriteRenderer m_BackHair3;
 
-	public void Showbella()
+	public void ShowBella()
 	{
 		AudioManager.Instance.PlaySoundEffect("UI/RopeSwing");
 		bella.DOLocalMoveX(0.9f, 0.4f).SetEase(Ease.InOutSine);

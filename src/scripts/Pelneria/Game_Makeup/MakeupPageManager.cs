@@ -26,7 +26,7 @@ public class MakeupPageManager : GamePageManager
 		ShowSceneLock(UnlockManager.LEVEL_NAME_LIST[UnlockManager.LEVEL_MAKEUP], () =>
 		{
 			uiController.StartCoroutine(uiController.ShowUI());
-			gameViewController.Showbella();
+			gameViewController.ShowBella();
 		});
 	}
 

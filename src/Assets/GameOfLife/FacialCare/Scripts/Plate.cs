@@ -27,10 +27,10 @@ public class Plate : MonoBehaviour
 
             AudioManager.Instance.PlaySoundEffect("UI/magic");
         }
-        StartCoroutine(TronMask(obj));
+        StartCoroutine(TornMask(obj));
     }
 
-    public IEnumerator TronMask(GameObject obj)
+    public IEnumerator TornMask(GameObject obj)
     {
         BlockLayer.Show("BlockLayer2");
         SpriteDrag sd = obj.GetComponent<SpriteDrag>();

@@ -156,7 +156,7 @@ public class CarRepairViewController : BaseView
 		carBody.transform.localRotation = Quaternion.identity;
 	}
 
-	public int GetSelectCarInde()
+	public int GetSelectCarIndex()
 	{
 		return m_SelectCarIndex;
 	}
