@@ -276,7 +276,7 @@ public class FacialCarePageViewController : BaseView
         HideCreamTips();
     }
 
-    void OnTool2EndDrag(UGUIDrag tool, PointerEventData pointData)
+    void OnTool2EndDrag(UGUIDrag drager, PointerEventData pointData)
     {
         HidePlate();
         if (m_Tool2State == TOOL2_STATE_HAVEITEM)
@@ -289,7 +289,7 @@ public class FacialCarePageViewController : BaseView
         }
         else
         {
-            Animator anim = tool.dragTarget.GetComponent<Animator>();
+            Animator anim = drager.dragTarget.GetComponent<Animator>();
             anim.Play("EyelashClose");
         }
 

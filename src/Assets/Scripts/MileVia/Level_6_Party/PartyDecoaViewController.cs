@@ -61,10 +61,10 @@ public class PartyDecoaViewController : BaseView
         tool.drager.OnTweenOverAction += OnTool1EndDrag;
     }
 
-    public void OnTool1EndDrag(UGUIDrag tool)
+    public void OnTool1EndDrag(UGUIDrag drager)
     {
-        tool.transform.Find("Icon").gameObject.SetActive(true);
-        tool.transform.Find("DragTarget/Icon").gameObject.SetActive(false);
+        drager.transform.Find("Icon").gameObject.SetActive(true);
+        drager.transform.Find("DragTarget/Icon").gameObject.SetActive(false);
     }
 
     public void OnTool1HoverRubbish(CollisionTriggerTool tool)
@@ -317,17 +317,17 @@ public class PartyDecoaViewController : BaseView
             }
             bgPaintSprite.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.one * 0.5f);
 
-            var scaleY = 1136 / (float)Screen.height / 0.94f;
-            var scaleX = 1136 / (float)Screen.height / 1.4f;
+            var scaleX = 1136 / (float)Screen.height / 0.94f;
+            var scaleY = 1136 / (float)Screen.height / 1.4f;
             float screenRatio = Screen.height / (float)Screen.width;
             float wantedRatio = 1136 / 768f;
 
             if (screenRatio < wantedRatio)
             {
-                scaleY = 768 / (float)Screen.width / 0.94f;
-                scaleX = 768 / (float)Screen.width / 1.4f;
+                scaleX = 768 / (float)Screen.width / 0.94f;
+                scaleY = 768 / (float)Screen.width / 1.4f;
             }
-            bgPaintSprite.transform.localScale = new Vector3(scaleY, scaleX, 1);
+            bgPaintSprite.transform.localScale = new Vector3(scaleX, scaleY, 1);
         }
 
         if (bgColorSprite)
@@ -434,10 +434,10 @@ public class PartyDecoaViewController : BaseView
     public void ShowDrinkDecorate(int[] colorIndex)
     {
         m_DrinkDecorate.gameObject.SetActive(true);
-        SetDrinkDecvorateColor(colorIndex);
+        SetDrinkDecorateColor(colorIndex);
     }
 
-    void SetDrinkDecvorateColor(int[] colorIndex)
+    void SetDrinkDecorateColor(int[] colorIndex)
     {
         m_DrinkDecorate.Find("Color1").GetComponent<SpriteRenderer>().color = m_DrinkColors[(colorIndex[2]) * 3];
         m_DrinkDecorate.Find("Color2").GetComponent<SpriteRenderer>().color = m_DrinkColors[(colorIndex[1]) * 3 + 1];

@@ -68,23 +68,23 @@ public class ChangeTyrePopupController : BasePopUp
 		tool.SetDragEnable(false);
 		var targetScrewHold = tool.currentCollider.transform;
 		var offset = tool.drager.orginToTriggerOffset;
-		var drager = tool.drager.dragTarget;
+		var dragTarget = tool.drager.dragTarget;
 		var seq = DOTween.Sequence();
 		for (int i = 0; i < 5; i++)
 		{
 			var t = targetScrewHold.GetChild(i);
-			seq.Append(drager.DOMove(t.position + offset, 0.4f));
+			seq.Append(dragTarget.DOMove(t.position + offset, 0.4f));
 			seq.AppendCallback(()=> { AudioManager.Instance.PlaySoundEffect("Level_CarRepair/screw"); });
-			seq.Append(drager.DOLocalRotate(drager.localEulerAngles + Vector3.forward * 10, 0.2f));
-			seq.Append(drager.DOLocalRotate(drager.localEulerAngles - Vector3.forward * 10, 0.2f));
+			seq.Append(dragTarget.DOLocalRotate(dragTarget.localEulerAngles + Vector3.forward * 10, 0.2f));
+			seq.Append(dragTarget.DOLocalRotate(dragTarget.localEulerAngles - Vector3.forward * 10, 0.2f));
 			seq.AppendCallback(()=> { AudioManager.Instance.PlaySoundEffect("Level_CarRepair/screw"); });
-			seq.Append(drager.DOLocalRotate(drager.localEulerAngles + Vector3.forward * 10, 0.2f));
-			seq.Append(drager.DOLocalRotate(drager.localEulerAngles - Vector3.forward * 10, 0.2f));
+			seq.Append(dragTarget.DOLocalRotate(dragTarget.localEulerAngles + Vector3.forward * 10, 0.2f));
+			seq.Append(dragTarget.DOLocalRotate(dragTarget.localEulerAngles - Vector3.forward * 10, 0.2f));
 			if (m_Step == 0)
 				seq.Append(t.DOMove(t.position + new Vector3(0.02f, -0.02f), 0.2f));
 			else
 				seq.Append(t.DOMove(t.position - new Vector3(0.02f, -0.02f), 0.2f));
-			seq.Append(drager.DOLocalRotate(drager.localEulerAngles, 0.2f));
+			seq.Append(dragTarget.DOLocalRotate(dragTarget.localEulerAngles, 0.2f));
 			seq.AppendInterval(0.1f);
 		}
 		seq.AppendCallback(()=> { AudioManager.Instance.PlaySoundEffect("UI/RopeSwing"); });

@@ -66,10 +66,10 @@ public class Cream : MonoBehaviour {
                     m_HoverTime += Time.deltaTime;
                     m_LastPoint = Input.mousePosition;
 
-                    int state_c = (int)(m_HoverTime / (m_HoverTotalTime/3));
+                    int step = (int)(m_HoverTime / (m_HoverTotalTime/3));
 
                     AudioManager.Instance.PlayMusic("Level_Spa/facemask_use");
-                    SetCreamStep(state_c);
+                    SetCreamStep(step);
                 }
 
               

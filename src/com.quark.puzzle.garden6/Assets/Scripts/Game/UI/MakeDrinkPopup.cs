@@ -82,7 +82,7 @@ public class LoopView : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
         }
         float offset_x = eventData.position.x - DragStart.x;
 
-        RefresItemPos(offset_x);
+        RefreshItemPos(offset_x);
 
         if (offset_x < 0)
         {
@@ -124,7 +124,7 @@ public class LoopView : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
         }
     }
 
-    void RefresItemPos(float delx)
+    void RefreshItemPos(float delx)
     {
         for (int i = 0; i < Content.childCount; i++)//根据拖拽整体偏移
         {
@@ -145,11 +145,11 @@ public class LoopView : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
         DragStart = eventData.position;//记录开始拖拽屏幕X的值，不对其他轴进行计算
     }
 
-    public void EnableItem(bool fag)
+    public void EnableItem(bool enable)
     {
         for (int i = 0; i < Content.childCount; i++)
         {
-            Content.GetChild(i).GetComponentInChildren<ToolIconButton>().enabled = fag;
+            Content.GetChild(i).GetComponentInChildren<ToolIconButton>().enabled = enable;
         }
     }
 
