@@ -24,7 +24,7 @@ public class SpaTests
 	static SpaPageViewController View => SpaPageManager.Instance.viewController;
 
 	[Fact]
-	public void TheSpaJobCaresForAshleyFromHairToLipsAndCompletesTheLevel()
+	public void TheSpaCaresForAshleyFromHairToLipsAndCompletesTheLevel()
 	{
 		using var game = Enter(1);
 		var output = game.Run(Drag("Brush", "HairDirty", "3.5") + Drag("Tissue", "TearL", "2") + Drag("Tissue", "TearR", "2")
